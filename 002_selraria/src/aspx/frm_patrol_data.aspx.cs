@@ -1,0 +1,32 @@
+using System;
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using System.Data.SqlClient;
+
+namespace selraria.aspx
+{
+    public class frm_patrol_data : System.Web.UI.Page
+    {
+      
+
+        protected void Page_Load(object sender, EventArgs e)
+        {
+        
+        }
+
+        override protected void OnInit(EventArgs e)
+        {
+            InitializeComponent();
+            base.OnInit(e);
+        }
+
+        private void InitializeComponent()
+        {
+        }
+
+    }
+}
