@@ -19,6 +19,7 @@ namespace selraria.aspx
         protected System.Web.UI.WebControls.Label lblDepartment;
         protected System.Web.UI.WebControls.Label lblSelectDepartment;
         protected System.Web.UI.HtmlControls.HtmlGenericControl Div1;
+        protected System.Web.UI.WebControls.Panel Panel1;
         protected Microsoft.Web.UI.WebControls.TreeView tvDepartment;
 
         public string msg;

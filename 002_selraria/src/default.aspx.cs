@@ -1,357 +1,362 @@
 using System;
 using System.Collections;
 using System.Data;
-using System.Data.SqlClient;
-using System.Linq;
+using System.Drawing;
 using System.Web;
-using System.Web.Security;
 using System.Web.UI;
-using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
-using System.Web.UI.WebControls.WebParts;
-using System.Management;
+using System.Web.UI.HtmlControls;
+using System.Management; 
+using System.Data.SqlClient;
+
 namespace selraria
 {
-	public class _default :System.Web.UI.Page
-	{
-		protected System.Web.UI.HtmlControls.HtmlForm Form1;
-		protected System.Web.UI.WebControls.Label Label3;
-		protected System.Web.UI.WebControls.Image Image2;
-		protected System.Web.UI.WebControls.Label Label1;
-		protected System.Web.UI.HtmlControls.HtmlInputText tb_user;
-		protected System.Web.UI.WebControls.Label Label2;
-		protected System.Web.UI.HtmlControls.HtmlInputPassword tb_password;
-		protected System.Web.UI.WebControls.Button btn_ok;
-		protected System.Web.UI.WebControls.Button btn_cancel;
-		protected System.Web.UI.WebControls.Label lb_copy;
-		protected System.Web.UI.WebControls.Image Image3;
-		protected System.Web.UI.WebControls.Label Label7;
-		protected System.Web.UI.WebControls.Label lb_sm;
-
-		csqlcon con=new csqlcon();
-		public String msg="";
-		perinfo per=new perinfo();
-        DES des = new DES();
-        private const string DesKey = "CHANGEME";
-
-        //授权自定义标志
-        public String p_custom
-        {
-            get
-            {
-                object o = this.ViewState["custom"];
-                if (o == null)
-                    return "";
-                else
-                    return (string)o;
-            }
-            set
-            {
-                this.ViewState["custom"] = value;
-            }
-        }
-        //授权标志
-        public String p_sn
-        {
-            get
-            {
-                object o = this.ViewState["sn"];
-                if (o == null)
-                    return "";
-                else
-                    return (string)o;
-            }
-            set
-            {
-                this.ViewState["sn"] = value;
-            }
-        }
-        //试用标志
-        public String p_num
-        {
-            get
-            {
-                object o = this.ViewState["num"];
-                if (o == null)
-                    return "";
-                else
-                    return (string)o;
-            }
-            set
-            {
-                this.ViewState["num"] = value;
-            }
-        }
-        //试用视图 开始日期
-        public String p_start
-        {
-            get
-            {
-                object o = this.ViewState["start"];
-                if (o == null)
-                    return "";
-                else
-                    return (string)o;
-            }
-            set
-            {
-                this.ViewState["start"] = value;
-            }
-        }    
+    /// <summary>
+    /// _default 的摘要说明。
+    /// </summary>
+    public class _default : System.Web.UI.Page
+    {
+        protected System.Web.UI.HtmlControls.HtmlForm Form1;
         
+        protected System.Web.UI.WebControls.Label Label3;
+        protected System.Web.UI.WebControls.Image Image2;
+        protected System.Web.UI.WebControls.Label Label1;
+        protected System.Web.UI.HtmlControls.HtmlInputText tb_user;
+        protected System.Web.UI.WebControls.Label Label2;
+        protected System.Web.UI.HtmlControls.HtmlInputPassword tb_password;
+        protected Vincent.AutoAuthCode.AuthCode AuthCode1;
+        protected System.Web.UI.WebControls.HyperLink link_pwd;
+        protected System.Web.UI.WebControls.Button btn_ok;
+        protected System.Web.UI.WebControls.Button btn_cancel;
+        protected System.Web.UI.WebControls.Label lb_copy;
+        protected System.Web.UI.WebControls.Image Image3;
+        protected System.Web.UI.WebControls.Label Label7;
+        protected System.Web.UI.WebControls.Label lb_sm;
+        /// <summary>
+        /// 系统标识
+        /// </summary>
+        public string p_custom
+        {
+            get { object custom = ViewState["custom"]; return (custom == null) ? "" : (string)custom; }
+            set { ViewState["custom"] = value; }
+        }
+        public string p_sn
+        {
+            get { object sn = ViewState["sn"]; return (sn == null) ? "" : (string)sn; }
+            set { ViewState["sn"] = value; }
+        }
+        public string p_num
+        {
+            get { object num = ViewState["num"]; return (num == null) ? "" : (string)num; }
+            set { ViewState["num"] = value; }
+        }
+        public string p_start
+        {
+            get { object start = ViewState["start"]; return (start == null) ? "" : (string)start; }
+            set { ViewState["start"] = value; }
+        }
+
         protected void Page_Load(object sender, System.EventArgs e)
-		{
-			tb_user.Focus();
-			if(!this.Page.IsPostBack)
-			{
-                //地区，授权，试用时间,试用天数
-                string sql="select * from t_system_info ";
-				DataTable dt=con.getdatatable(sql,"a");
-                if (dt.Rows.Count > 0)
+        {
+            // 在此处放置用户代码以初始化页面
+            tb_user.Focus();
+            if (!Page.IsPostBack)
+            {
+                string sql = "select * from t_system_info ";
+                DataTable td = con.getdatatable(sql, "a");
+                if (td.Rows.Count > 0)
                 {
-                    lb_sm.Text = dt.Rows[0]["content"].ToString();
-                    this.p_custom = dt.Rows[0]["custom"].ToString();
-                    this.p_sn = dt.Rows[0]["sn"].ToString();
-                    this.p_num = dt.Rows[0]["num"].ToString();
-                    this.p_num = des.DesDecrypt(this.p_num, DesKey);
-                    this.p_start = dt.Rows[0]["start"].ToString();
-                    this.p_start = des.DesDecrypt(this.p_start, DesKey);
+                    lb_sm.Text = td.Rows[0]["content"].ToString();
+                    this.p_custom = td.Rows[0]["custom"].ToString();
+                    this.p_sn = td.Rows[0]["sn"].ToString();
+                    this.p_num = td.Rows[0]["num"].ToString();
+                    this.p_num = des.DesDecrypt(this.p_num, "CHANGEME");
+                    this.p_start = td.Rows[0]["start"].ToString();
+                    this.p_start = des.DesDecrypt(this.p_start, "CHANGEME");
+                    this.p_if_use = td.Rows[0]["if_use"].ToString();
+                    if (this.p_if_use == "1")
+                        link_pwd.Visible = true;
+                    else
+                        link_pwd.Visible = false;
                 }
                 else
                 {
-                    this.Response.Write("试用到期!");
-                    this.Response.End();  
+                    Response.Write("试用到期!");
+                    Response.End();
                 }
-				tb_user.Value="";
-				tb_password.Value ="";
-			}
-            Session["title"] = "巡检管理系统";
-		}
-		#region Web 窗体设计器生成的代码
-		override protected void OnInit(EventArgs e)
-		{
-			//
-			// CODEGEN: 该调用是 ASP.NET Web 窗体设计器所必需的。
-			//
-			InitializeComponent();
-			base.OnInit(e);
-		}
-		
-		/// <summary>
-		/// 设计器支持所需的方法 - 不要使用代码编辑器修改
-		/// 此方法的内容。
-		/// </summary>
-		private void InitializeComponent()
-		{    
-			this.Unload += new System.EventHandler(this._default_Unload);
-		}
-		#endregion
+                tb_user.Value = "";
+                tb_password.Value = "";
+            }
+            Session["title"] = "假期管理系统";
+        }
 
+        #region Web 窗体设计器生成的代码
+        csqlcon con = new csqlcon();
+        override protected void OnInit(EventArgs e)
+        {
+            //
+            // CODEGEN: 该调用是 ASP.NET Web 窗体设计器所必需的。
+            //
+            InitializeComponent();
+            base.OnInit(e);
+        }
+
+        /// <summary>
+        /// 设计器支持所需的方法 - 不要使用代码编辑器修改
+        /// 此方法的内容。
+        /// </summary>
+        private void InitializeComponent()
+        {
+            this.Unload += new System.EventHandler(this._default_Unload);
+
+        }
+        #endregion
+        public string msg = "";
+        public string p_if_use = "";
+        private perinfo per = new perinfo();
         protected void getinfo()
         {
-            string cpu = "";
-            //得到cup序列号
-            ManagementClass mc = new ManagementClass("Win32_Processor");
-            ManagementObjectCollection moc = mc.GetInstances();
+            string str = "";
+            ManagementClass cimobject = new ManagementClass("Win32_Processor");
+            ManagementObjectCollection moc = cimobject.GetInstances();
             foreach (ManagementObject mo in moc)
             {
-                cpu = mo.Properties["ProcessorId"].Value.ToString();
-                this.Response.Write("cpu序列号："+cpu.ToString());
-            }
 
-            //硬盘型号
-            ManagementClass mc1 = new ManagementClass("Win32_DiskDrive");
-            ManagementObjectCollection moc1 = mc1.GetInstances();
-            foreach (ManagementObject mo in moc1)
+                str = mo.Properties["ProcessorId"].Value.ToString();//取CPU号
+                Response. Write("cpu序列号：" + str.ToString());
+
+            } 
+            cimobject = new ManagementClass("Win32_DiskDrive"); 
+            moc = cimobject.GetInstances();
+
+            foreach (ManagementObject mo in moc)
             {
-                string sDID = (string)mo.Properties["Model"].Value;
-                this.Response.Write("硬盘序列号："+sDID.ToString());
-            }
-
-            //mac address
-            ManagementClass mc2 = new ManagementClass("Win32_NetworkAdapterConfiguration");
-            ManagementObjectCollection moc2 = mc2.GetInstances();
+                str = (string)mo.Properties["Model"].Value;//取硬盘型号
+                Response.Write("硬盘序列号：" + str.ToString()); 
+            } 
+  
+            ManagementClass mc = new ManagementClass("Win32_NetworkAdapterConfiguration");
+            
+ 
+            ManagementObjectCollection moc2 = mc.GetInstances();
             foreach (ManagementObject mo in moc2)
             {
-                // Network card must have the following attributes
-                if ((bool)mo["IPEnabled"])
-                    this.Response.Write("MAC address\t{0}" + mo["MacAddress"].ToString());
+                if ((bool)mo["IPEnabled"] == true)
+                    Response.Write("MAC address\t{0}" + mo["MacAddress"].ToString());
                 mo.Dispose();
+
+  
             }
+  
         }
 
+        //取mac地址
         public string getmac()
         {
-            string mac = "";
-             string sn="";
+            string str = "";
+            string regStr = "";
+           
             ManagementClass mc = new ManagementClass("Win32_NetworkAdapterConfiguration");
-            ManagementObjectCollection moc = mc.GetInstances();
-            foreach (ManagementObject mo in moc)
+
+
+            ManagementObjectCollection moc2 = mc.GetInstances();
+            foreach (ManagementObject mo in moc2)
             {
-                if ((bool)mo["IPEnabled"])
+                if ((bool)mo["IPEnabled"] == true)
                 {
-                    mac=mac+mo["MacAddress"].ToString();
+                    str += mo["MacAddress"].ToString();
                 }
+  
             }
             mc.Dispose();
-            moc.Dispose();
-            mac=mac.Replace(":","");
-            return mac;
+            moc2.Dispose();
+            str = str.Replace(":", "");
+            return str;
+
+  
         }
 
-        private void verify(String sn) //授权码验证
+        //验证序列号
+        DES des = new DES();
+        private void verify(string sn)
         {
-            string mac = this.getmac();
-            string content = sn;
+            string str = getmac();
+            string str1 = sn;
+           
             try
             {
-                content = des.DesDecrypt(content, DesKey);
+                
+                str1 = des.DesDecrypt(str1, "CHANGEME");
+                
+               
             }
             catch
             {
-                content = "";
-                this.Response.Write("非授权软件!");
-                this.Response.End(); 
+                str1 = "";
+                Response.Write("非授权软件!");
+                Response.End();
             }
-            if ((mac.IndexOf(content) == -1) || (content == ""))
+            if (str.IndexOf(str1) == -1||str1==""  )
             {
-                this.Response.Write("非授权软件!");
-                this.Response.End();  
+                Response.Write("非授权软件!");
+                Response.End();
             }
         }
-
-		protected void Submit1_ServerClick(object sender, System.EventArgs e)
-		{
-            //校验
+        protected void Submit1_ServerClick(object sender, System.EventArgs e)
+        {
             if (p_sn != "")
-                this.verify(this.p_sn);
-            else //试用开始，save创建这时再保存
+            {
+                verify(p_sn);
+            }
+            else
             {
                 string sql = "";
-                string s_start_time="";
-                s_start_time = DateTime.Now.ToString("yyyy-MM-dd");
-               s_start_time = des.DesEncrypt(s_start_time, DesKey);
-                if (this.p_num != "1")
+                string dt = "";
+                dt = System.DateTime.Now.ToString("yyyy-MM-dd");
+                dt = des.DesEncrypt(dt, "CHANGEME");
+
+                if (p_num != "1")
                 {
-                    sql = "update t_system_info set start='" + s_start_time + "',num='DCA53AA706C0FED3' ";
+                    sql = "update t_system_info set start='" + dt + "',num='" + des.DesEncrypt("1", "CHANGEME") + "' ";
                     con.executesql(sql);
-                    this.p_start = DateTime.Now.ToString("yyyy-MM-dd");
+                    p_start = System.DateTime.Now.ToString("yyyy-MM-dd");
                 }
                 else
                 {
-                    DateTime s_stime = DateTime.Now.Date;
+
+                    DateTime t111 = DateTime.Now.Date;
                     try
                     {
-                        s_stime = System.Convert.ToDateTime(this.p_start);
+                        t111 = System.Convert.ToDateTime(p_start);
                     }
                     catch
                     {
-                        this.Response.Write("试用到期!");
-                        this.Response.End();      
+
+                        Response.Write("试用到期!");
+                        Response.End();
                     }
-                    DateTime s_ntime = DateTime.Now.Date;
+                    DateTime t222 = DateTime.Now.Date;
 
-                    TimeSpan sp = s_ntime.Subtract(s_stime);
-                    int days = sp.Days;
+                    TimeSpan tt = t222 - t111;
 
-                    if ((days > 60) || (days < 0))
+                    int ttt = tt.Days;
+
+                    if (ttt > 60 || ttt < 0)
                     {
-                        this.Response.Write("试用到期!");
-                        this.Response.End();    
+
+                        Response.Write("试用到期!");
+                        Response.End();
                     }
+
+
                 }
             }
-			string sql1,pwd1;
-			string sql3="";
-			string userid1=tb_user.Value;
-			if(userid1.IndexOf("'")>0 || userid1.IndexOf("--")>0)
-			{
-			}
-			else
-			{
-				pwd1=tb_password.Value.Trim();
-			
-				if(userid1=="")
-				{
-					msg="alert('请输入用户名!')";
-				}
-				else
-				{
-					sql1="select id,per_id,per_name,pwd,dept_id,(select dept_name from t_system_department where id=dept_id) deptname,duty  from t_system_person where per_id='"+userid1.Replace("'", "''")+"' and pwd='"+pwd1.Replace("'", "''")+"'";				
-			
-                    //是否存在perid&spwd
-					SqlDataReader dst1;
-					dst1=con.getdatareader(sql1);
 
-					try
-					{
-                        if (dst1.Read())
+
+
+            string sql3,t_user;
+                t_user = tb_user.Value;
+                //过滤sql sql
+                if (t_user.IndexOf("'") > 0 ||t_user.IndexOf("--") > 0)
+                {
+                    return;
+                }
+                string pwd;
+               
+                pwd = tb_password.Value.Trim();
+                if (t_user == "")
+                {
+                    msg = "alert('请输入用户名!')";
+                }
+                else 
+                {
+                    sql3 = "select id,per_id,per_name,sex,pwd,dept_id,duty_type,(select dept_name from t_system_department where id=dept_id) deptname,manager_dept_id,manager_per_id  from t_system_person where per_id='" + t_user.Replace("'", "''") + "' and pwd='" + pwd.Replace("'", "''") + "'";
+
+                    SqlDataReader dr = con.getdatareader(sql3);
+                    try
+                   
+                    {
+                        if (dr.Read() == true)
                         {
-                            per.Username = dst1["per_name"].ToString();
-                            per.Userid = userid1;
-                            per.Deptname = dst1["deptname"].ToString();
-                            per.Deptid = dst1["dept_id"].ToString();
-                            per.Sn = this.p_sn;
-                            per.Start = this.p_start;
-                            per.Custom = this.p_custom;
-                            dst1.Close();
+                           
+                            per.Sex = dr["sex"].ToString();
+                            per.Username = dr["per_name"].ToString();
+                           per.Userid = t_user;
+                            per.Deptname = dr["deptname"].ToString();
+                            per.Deptid = dr["dept_id"].ToString();
+                            per.Managerdeptid = dr["manager_dept_id"].ToString();
+                            per.Dutytype = dr["duty_type"].ToString();
+
+                            per.Managerperid = dr["manager_per_id"].ToString();
+
+                            per.Sn = p_sn;
+                            per.Start = p_start;
+                            per.Custom = p_custom;
+                            dr.Close();
                             con.sqlcon.Close();
-                            System.Web.Security.FormsAuthentication.RedirectFromLoginPage(userid1,false);
-      
+                            if (!AuthCode1.IsMatch)
+                            {
+                                return;
+                            }
+
                         }
                         else
                         {
                             msg = "alert('用户名或密码输入错误，请重输入!')";
                             return;
                         }
-					}
-					catch
-					{
-						msg="alert('用户名或密码输入错误，请重输入!')";
-					}
-					finally
-					{
-						dst1.Close();
-						con.sqlcon.Close();
-					}
-					ArrayList al=new ArrayList();
-                    sql1="select r.per_id,b.info_code  from t_system_role_user r,t_system_baseinfo b where r.role_id=b.id and r.per_id='"+userid1.Replace("'", "''")+"'";
-					SqlDataReader dr=con.getdatareader(sql1);
-					try
-					{
-						while(dr.Read())
-						{
-							al.Add(dr["info_code"].ToString());
-						}
-						per.Rolelst=al;
-					}
-					catch
-					{
-						dr.Close();
-						con.sqlcon.Close();
-					}
-					Session["per"]=per;
-					dr.Close();
-					con.sqlcon.Close();
-					if(al.Count==0)
-					{
-						msg="alert('该用户没分配角色,请联系管理员!')";
-					}
-					else
-                        this.Page.Response.Redirect("./html/main.html", false);
-				}
-			}
-		}
+                    }
+                    catch
+                    {
+                        msg = "alert('用户名或密码输入错误，请重输入!')";
+                        return;
+                    }
+                    finally
+                    {
+                        dr.Close();
+                        con.sqlcon.Close();
+                    }
+                    ArrayList al = new ArrayList();
+                    sql3 = "select r.per_id,b.info_code  from t_system_role_user r,t_system_baseinfo b where r.role_id=b.id and r.per_id='" + t_user.Replace("'", "''") + "'";
+                    SqlDataReader dr2 = con.getdatareader(sql3);
+                    try
+                   
+                    {
+                        while (dr2.Read())
+                        {
+                            al.Add(dr2["info_code"].ToString());
+                        }
+                        per.Rolelst = al;
+                    }
+                    catch
+                    {
+                        dr2.Close();
+                        con.sqlcon.Close();
+                    }
+                        Session["per"] = per;
+                        
+                        dr2.Close();
+                        con.sqlcon.Close();
+                    if (al.Count == 0)
+                    {
+                        msg = "alert('该用户没分配角色,请联系管理员!')";
+                        return;
+                    }
+                    else
+                    {
+                        Page.Response.Redirect("./frame/main.html", false);
+                    }
+             }
+        }
 
-		protected void _default_Unload(object sender, System.EventArgs e)
-		{
-		
-		}
+        protected void _default_Unload(object sender, System.EventArgs e)
+        {
+        }
 
-        protected void btn_cancel_Click(object sender, EventArgs e)
+        protected void btn_cancel_Click(object sender, System.EventArgs e)
         {
             tb_user.Value = "";
             tb_password.Value = "";
         }
-	}
+    }
 }

@@ -128,10 +128,10 @@ namespace selraria
 			per = (perinfo) Session["per"];	
             string applicationpath = Request.ApplicationPath;
             string apath;
-            apath = applicationpath.TrimStart('/');
+            apath = applicationpath.TrimEnd('/');
             if (Session["per"] == null)
             {
-                Page.Response.Write("<script language=javascript>alert('您长时间没有操作本系统或者没有登录系统，请重新登录。');window.top.location ='/" + apath + "/default.aspx';</script>");
+                Page.Response.Write("<script language=javascript>alert('您长时间没有操作本系统或者没有登录系统，请重新登录。');window.top.location ='" + apath + "/default.aspx';</script>");
                 Page.Response.End();
             }
             else

@@ -9,6 +9,9 @@ using System.Text;
 
 namespace selraria.aspx
 {
+	/// <summary>
+	/// ExpExcel 用于把DateGrid中数据导出Excel表格
+	/// </summary>
 	public class ExpExcel :pagebase
 	{
 		protected System.Web.UI.HtmlControls.HtmlForm Form1;

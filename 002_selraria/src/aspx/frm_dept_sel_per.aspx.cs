@@ -4,10 +4,12 @@ using System.Web.SessionState;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
-using selraria.dataclass;
 
 namespace selraria.aspx
 {
+    /// <summary>
+    /// frm_dept_sel_per 的摘要说明。
+    /// </summary>
     public class frm_dept_sel_per : System.Web.UI.Page
     {
         public string ispwd = "";

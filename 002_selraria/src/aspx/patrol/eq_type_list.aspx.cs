@@ -13,7 +13,7 @@ using selraria.modules;
 
 namespace selraria.aspx.patrol
 {
-	public class eq_type_list : selraria.modules.pagebase
+	public class eq_type_list : selraria.pagebase
 	{
 		private string sql = "";
 		private csqlcon con = new csqlcon();

@@ -8,7 +8,6 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using selraria.modules;
-using selraria_csharp;
 namespace selraria.aspx.sys
 {
 	public class fieldinfo : pagebase

@@ -7,6 +7,10 @@ using System.Web.UI.HtmlControls;
 
 namespace selraria.aspx.sys
 {
+	/// <summary>
+	/// Carries no logic of its own. Page_Load and InitializeComponent are empty, so the page serves
+	/// only its markup.
+	/// </summary>
 	public class frm_user_right : System.Web.UI.Page
 	{
 	

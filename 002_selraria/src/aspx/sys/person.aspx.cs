@@ -12,7 +12,7 @@ using selraria.modules;
 
 namespace selraria.aspx.sys
 {
-    public class person : selraria.modules.pagebase
+    public class person : selraria.pagebase
     {
         protected selraria.modules.Pager Pager1;
         protected System.Web.UI.HtmlControls.HtmlForm Form1;

@@ -7,7 +7,6 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
-using selraria.multiple;
 using selraria.modules;
 using System.Data.SqlClient;
 using Microsoft.Web.UI.WebControls;

@@ -161,6 +161,14 @@ namespace selraria.aspx.sys_html
             return str;
         }
 
+        private string Datatable2Json1(DataTable data, int total)
+        {
+            Hashtable json = new Hashtable();
+            json["total"] = total;
+            json["rows"] = DataTable2ArrayList(data);
+            return new System.Web.Script.Serialization.JavaScriptSerializer().Serialize(json);
+        }
+
         private ArrayList DataTable2ArrayList(DataTable data)
         { 
             ArrayList list=new ArrayList(); 

@@ -4,7 +4,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
-using selraria.apptools;
 using System.Data.SqlClient;
 
 namespace selraria.aspx.tj
