@@ -64,7 +64,7 @@ namespace selraria.aspx
                 this.ShowMessage("没有相关数据!");
                 return;
             }
-            string sql = "select p.id,p.per_id,p.per_ch_name,p.dept,p.pwd  from t_system_person p,t_system_department d where p.dept=d.id and d.id=" + dept_no;
+            string sql = "select p.id,p.per_id,p.per_name,p.dept_id,p.pwd  from t_system_person p,t_system_department d where p.dept_id=d.id and d.id=" + dept_no;
             
             DataView dv = new DataView();
             try

@@ -152,6 +152,10 @@ namespace selraria.frame
 				manager_per_id = per.Managerperid;
 				if( manager_per_id == "" )
 					manager_per_id = "''";
+				holiday_bind();
+				jb_bind();
+				rest_bind();
+				qj_bind();
 			}
 		}
 		

@@ -55,7 +55,7 @@ namespace selraria.frame
 				menuId = menuId + ds1.Tables[0].Rows[i]["menu_id"].ToString()+",";
 			}
 			
-			string sql1 = "select menu_id from t_system_user_right where user_id='"+userid+"' and if_query=1";
+			string sql1 = "select menu_id from t_system_user_right where per_id='"+userid+"' and if_query=1";
 			DataSet ds2 = con.getdataset(sql1);
 			for(int i =0;i<ds2.Tables[0].Rows.Count;i++)
 			{
