@@ -37,6 +37,21 @@ public class Site
         return Keep(r);
     }
 
+    // Logs in through /default.aspx as a person does: user, password and the captcha shown.
+    public string Login(string user, string password)
+    {
+        Get("/default.aspx");
+        var code = Regex.Match(Html, @"id=""AuthCode1_code""[^>]*>([^<]*)<").Groups[1].Value;
+        return Post(new() { ["tb_user"] = user, ["tb_password"] = password, ["AuthCode1"] = code }, "btn_ok");
+    }
+
+    public static Site LoggedIn(string user = "admin", string password = "admin")
+    {
+        var site = new Site();
+        site.Login(user, password);
+        return site;
+    }
+
     string Keep(HttpResponseMessage r)
     {
         Url = r.RequestMessage.RequestUri.PathAndQuery;
