@@ -196,12 +196,14 @@ create table t_kq_log (
 -- patrol
 ------------------------------------------------------------------------------------------------
 
-create table t_eq_type (
-  id          serial primary key,
-  parent_id   int default 0,
-  type_name   varchar(100),
-  sort_id     varchar(20)
-);
+-- The equipment types are one list under two names: the tree of eq_type_list/eq_type_edit
+-- (t_eq_type) and the 设备类别 base data that equipment rows point at (eq_edit, eq_grid, imp_eq).
+-- t_eq_type is a view on those base data rows; an insert into it makes a 设备类别 row.
+alter table t_system_baseinfo add column parent_id int default 0;
+create view t_eq_type as
+  select id, parent_id, info_name as type_name, sort_id, info_type
+    from t_system_baseinfo where info_type = '设备类别';
+alter view t_eq_type alter column info_type set default '设备类别';
 
 create table t_eqbaseinfo (
   id          serial primary key,
@@ -211,8 +213,7 @@ create table t_eqbaseinfo (
   card_id     varchar(50),
   card_no     varchar(50),
   card_state  varchar(20),
-  eq_type     int,            -- t_system_baseinfo.id (设备类别) or t_eq_type.id
-  type_id     int             -- t_eq_type.id (deleted with its type)
+  eq_type     int             -- t_system_baseinfo.id (设备类别) = t_eq_type.id
 );
 
 create table t_eqitem (
@@ -275,8 +276,9 @@ create table t_patrol_data (
   id           serial primary key,
   per_id       varchar(50),
   eq_id        varchar(50),
-  class_id     int,
-  patrol_date  timestamp
+  class_id     int,             -- t_class.id
+  patrol_date  timestamp,
+  record_id    int              -- t_patrol_record.record_id: patrol_record.aspx links to its points
 );
 
 ------------------------------------------------------------------------------------------------

@@ -5,7 +5,7 @@ set search_path = public, pg_catalog;
 
 -- trial: sn (licence), num and start stay empty until the first login writes them
 insert into t_system_info(content, custom, sn, num, start, if_use, email, email_user, email_pwd, email_smtp, email_port)
-values ('欢迎使用假期管理系统', '示例单位', '', '', '', '1', 'admin@corp.example', '', '', 'localhost', '25');
+values ('欢迎使用假期管理系统', '示例单位', '', '', '', '1', 'admin@corp.example', '', '', '127.0.0.1', '25');
 
 insert into t_system_department(id, parent_id, dept_name, sort_id) values (1, 0, '总部', '1');
 alter sequence t_system_department_id_seq restart with 2;
@@ -119,3 +119,49 @@ alter sequence t_system_menu_id_seq restart with 101;
 insert into t_system_role_right(role_id, menu_id, if_modify, if_query) select 1, id, 1, 1 from t_system_menu;
 insert into t_system_role_right(role_id, menu_id, if_modify, if_query) values
   (3, 22, 1, 1), (3, 31, 1, 1), (3, 33, 1, 1);
+
+-- patrol: equipment types (t_eq_type is the 设备类别 rows: 81 above and a child), equipment,
+-- route 71's equipment in order, shifts (t_class ids = the 班次 rows), a plan, and today's
+-- patrol of route 71 by admin: EQ001 checked twice as planned, EQ002 once (one missed, unusual).
+insert into t_system_baseinfo(id, info_type, info_code, info_name, info_desc, sort_id, parent_id) values
+  (82, '设备类别', 'sb', '水泵', '', '2', 81);
+insert into t_eqbaseinfo(eq_id, eq_name, eq_desc, card_id, card_no, card_state, eq_type) values
+  ('EQ001', '1号水泵', '泵房', 'C001', '0001', '正常', 82),
+  ('EQ002', '2号风机', '机房', 'C002', '0002', '正常', 81);
+insert into t_eqitem(eq_id, item_name, default_value) values ('EQ001', '温度', '正常');
+insert into t_route_eq(route_id, eq_id, sort_id) values (71, 'EQ001', 1), (71, 'EQ002', 2);
+insert into t_class(id, class_name, on_time, off_time, on_type, off_type) values
+  (61, '白班', '08:00', '16:00', 0, 0), (62, '夜班', '16:00', '08:00', 0, 1);
+alter sequence t_class_id_seq restart with 101;
+insert into t_plan(dept_id, class_id, route_id, times) values (1, 61, 71, 2);
+insert into t_patrol_record(record_id, per_id, dept_id, class_id, route_id, patrol_date, times, patrol_num,
+                            route_eq_num, route_eq_num_total, class_eq_num_total) values
+  (1, 'admin', 1, 61, 71, current_date, 2, 3, 2, 4, 4);
+insert into t_patrol_record_mx(record_id, eq_id, patrol_time, is_unusual, memo, pic_name) values
+  (1, 'EQ001', current_date + time '08:10', 0, '', ''),
+  (1, 'EQ001', current_date + time '12:10', 0, '', ''),
+  (1, 'EQ002', current_date + time '08:20', 1, '轴承异响', 'eq002.jpg');
+insert into t_patrol_data(per_id, eq_id, class_id, patrol_date, record_id) values ('admin', 'EQ001', 61, current_date, 1);
+
+-- leave: the approval flow's people. Passwords (stored as typed) are all 123456:
+--   9001 张员工 (applicant, bz_member, 一班), 9002 李班长 (bz_approve, manages 一班),
+--   9003 王部长 (bm_approve, manages 生产部 and 一班), 9004 赵总 (ld_approve, 总部).
+-- pagebase.sendinfo_tj mails the next bz/fb/bm/fc approver whose manager_dept_id holds the
+-- applicant's department (per_id and dept_id go into its SQL unquoted, so per_ids are numbers).
+insert into t_system_department(parent_id, dept_name, sort_id) values (1, '生产部', '2');
+insert into t_system_department(parent_id, dept_name, sort_id)
+  select id, '一班', '1' from t_system_department where dept_name = '生产部';
+insert into t_system_person(per_id, per_name, sex, pwd, dept_id, duty, duty_type, tel, work_time, manager_dept_id, manager_per_id)
+  select v.per_id, v.per_name, '男', '123456', d.id, v.duty, '', '', '2015-07-01', coalesce(m.ids, ''), ''
+    from (values ('9001', '张员工', '一班', '员工', ''), ('9002', '李班长', '一班', '班长', '一班'),
+                 ('9003', '王部长', '生产部', '部长', '生产部,一班'), ('9004', '赵总', '总部', '总经理', '总部')) v(per_id, per_name, dept, duty, manages)
+    join t_system_department d on d.dept_name = v.dept
+    left join lateral (select string_agg(x.id::text, ',' order by x.id) ids from t_system_department x
+                        where x.dept_name = any(string_to_array(v.manages, ','))) m on true;
+insert into t_system_role_user(role_id, per_id) values (3, '9001'), (5, '9002'), (11, '9003'), (15, '9004');
+insert into t_system_role_right(role_id, menu_id, if_modify, if_query)
+  select r.id, m.id, 1, 1 from (values (5), (11), (15)) r(id), (values (22), (31), (33)) m(id);
+-- 张员工's annual leave for the current year
+insert into t_person_holiday(per_id, nian, hd_id, hd_days, hd_times, use_days, use_times, s_date, e_date, memo)
+values ('9001', to_char(now(), 'yyyy'), 41, 10, 0, 0, 0,
+        date_trunc('year', now())::timestamp, date_trunc('year', now())::timestamp + interval '1 year' - interval '1 second', '');

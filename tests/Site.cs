@@ -37,6 +37,16 @@ public class Site
         return Keep(r);
     }
 
+    // Posts the form of the last page as multipart/form-data, with a file chosen in the file input fileField.
+    public string PostFile(string fileField, string fileName, byte[] data, string button)
+    {
+        var body = new MultipartFormDataContent();
+        foreach (var kv in Inputs(Html)) body.Add(new StringContent(kv.Value), kv.Key);
+        body.Add(new StringContent(button), button);
+        body.Add(new ByteArrayContent(data), fileField, fileName);
+        return Keep(http.PostAsync(Url, body).Result);
+    }
+
     // Logs in through /default.aspx as a person does: user, password and the captcha shown.
     public string Login(string user, string password)
     {

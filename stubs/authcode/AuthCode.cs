@@ -1,5 +1,6 @@
 // Stand-in for Vincent.AutoAuthCode.AuthCode, a third-party captcha control that is not
-// available. Only the member the pages call (IsMatch).
+// available. Only what the pages use: IsMatch, and a place among the page's validators
+// (password.aspx checks Page.IsValid).
 // Each time the page renders, the control draws a new random code of 4 characters
 // (digits and capital letters, without the look-alikes 0/O and 1/I) and keeps it in the
 // user's Session; it shows the code as plain text in <span id="ClientID_code"> beside a
@@ -13,7 +14,7 @@ using System.Web.UI.WebControls;
 
 namespace Vincent.AutoAuthCode
 {
-    public class AuthCode : WebControl
+    public class AuthCode : WebControl, IValidator
     {
         private const string Chars = "23456789ABCDEFGHJKLMNPQRSTUVWXYZ";
         private static readonly Random random = new Random();
@@ -34,6 +35,17 @@ namespace Vincent.AutoAuthCode
                 return !string.IsNullOrEmpty(shown) && typed != null
                     && string.Equals(typed.Trim(), shown, StringComparison.OrdinalIgnoreCase);
             }
+        }
+
+        // As a validator on the page, a wrong code makes Page.IsValid false.
+        public bool IsValid { get; set; } = true;
+        public string ErrorMessage { get; set; }
+        public void Validate() { IsValid = IsMatch; }
+
+        protected override void OnInit(EventArgs e)
+        {
+            base.OnInit(e);
+            Page.Validators.Add(this);
         }
 
         protected override void OnPreRender(EventArgs e)

@@ -235,8 +235,7 @@ namespace SqlServerStandIn
         // Runs one statement; rows go back as COLMETADATA + ROW tokens, then a DONE with its count.
         void Query(string sql, bool sendRows)
         {
-            using var cmd = new NpgsqlCommand(sql, s.Pg());
-            using var rd = cmd.ExecuteReader();
+            using var rd = Execute(ref sql);
             if (rd.FieldCount == 0 || !sendRows)
             {
                 int n = rd.RecordsAffected;
@@ -296,6 +295,26 @@ namespace SqlServerStandIn
             }
             rowCount = rows.Count;
             Done(0x10, 0xC1, rows.Count);
+        }
+
+        // SQL Server reads '' as 0 where an integer is expected (where id='', values('', ...));
+        // PostgreSQL refuses it, so the literal its error points at becomes '0' and the statement runs again.
+        NpgsqlDataReader Execute(ref string sql)
+        {
+            while (true)
+            {
+                var cmd = new NpgsqlCommand(sql, s.Pg());
+                try { return cmd.ExecuteReader(); }
+                catch (PostgresException e) when (!s.InTran && e.SqlState == "22P02" && e.Position > 0
+                    && e.MessageText is "invalid input syntax for type integer: \"\"" or "invalid input syntax for type smallint: \"\""
+                        or "invalid input syntax for type bigint: \"\""
+                    && string.CompareOrdinal(sql, e.Position - 1, "''", 0, 2) == 0)
+                {
+                    cmd.Dispose();
+                    sql = sql.Substring(0, e.Position - 1) + "'0'" + sql.Substring(e.Position + 1);
+                    current = sql;
+                }
+            }
         }
 
         void Value(Col c, object v, int scale)

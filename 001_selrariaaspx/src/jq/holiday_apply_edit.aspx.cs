@@ -186,7 +186,7 @@ namespace selraria.aspx.jq
                   hd_id,apply_date,s_date,e_date,apply_days,approve_days,reason,approve_state,
                   (select per_name from t_system_person where per_id=t_holiday_apply.creater) creatername,creater,
                   create_date,(select per_name from t_system_person where per_id=t_holiday_apply.next_approve_man) next_approve_manname,
-                  next_approve_man from t_holiday_apply where id ='" + sqlstr(id) + "'";
+                  next_approve_man,cur_approve_role from t_holiday_apply where id ='" + sqlstr(id) + "'";
             SqlDataReader dr = con.getdatareader(sql);
 
             if (dr.Read())
@@ -210,7 +210,7 @@ namespace selraria.aspx.jq
 
                 tb_next_approve_man.Text = dr["next_approve_manname"].ToString();
                 hd_next_approve_id.Value = dr["next_approve_man"].ToString();
-                
+                cur_approve_role = dr["cur_approve_role"].ToString();
             }
             dr.Close();
             con.sqlcon.Close();
@@ -236,7 +236,7 @@ namespace selraria.aspx.jq
                          tr_note.Visible = false;
                         break;
                     case "2":
-                        if (hd_next_approve_id.Value == userid && rolelist.IndexOf("manager") > 0)
+                        if ((hd_next_approve_id.Value == userid && rolelist.IndexOf("manager") > 0) || rolelist.IndexOf("'" + cur_approve_role + "'") >= 0)
                         {
                             btn_save.Visible = false;
                             btn_submit.Visible = true;
@@ -531,6 +531,11 @@ namespace selraria.aspx.jq
             string nian = stime.Substring(0, 4);
             string approve_name = tb_per_name.Text+" 于 "+apply_date+" 申请 "+hd;
 
+            //按假期类型的审批流程(t_kq_flow_define)取下一审批状态和审批角色
+            string next_state = "", next_role = "", flow_id = get_flow(hd_id);
+            if (flow_id != "")
+                flow2(flow_id, tb_apply_days.Value.Trim(), approve_state == "2" ? cur_approve_role : get_role(perid_at, "1"), approve_state, out next_state, out next_role);
+
             if (approve_state != "1")
             {//非提交
                 if (note == "")
@@ -539,7 +544,7 @@ namespace selraria.aspx.jq
                 }
             }//end if 
 
-            if (approve_state == "2")
+            if (approve_state == "2" && next_state == "")
             {
                 if (perid == "")
                 {
@@ -557,7 +562,7 @@ namespace selraria.aspx.jq
             }//end 2 ==
 
 
-            if (approve_state == "1" || approve_state == "4")
+            if ((approve_state == "1" || approve_state == "4") && next_state == "")
             {//提交或者取消
                
                 approve_state = "2";
@@ -575,6 +580,7 @@ namespace selraria.aspx.jq
                 }//end else
             }// if 提交 
 
+            if (next_state != "") approve_state = next_state;
             if (approve_state == "3")
             {//最终审批
                 double days = 0, pubdays = 0;
@@ -634,6 +640,11 @@ namespace selraria.aspx.jq
             try
             {
                 con.executesql(sql1);
+                if (next_state != "")
+                {
+                    con.executesql("update t_holiday_apply set cur_approve_role=@role where id=@id", new SqlParameter("@role", next_role), new SqlParameter("@id", int.Parse(id)));
+                    if (next_state == "2") sendinfo_tj(id, perid_at, next_role, approve_name, id, hd);
+                }
                 ShowMessage("提交成功!");
             }//end try
             catch
@@ -671,6 +682,7 @@ namespace selraria.aspx.jq
             try
             {
                 con.executesql(sql1);
+                sendinfo_bh(perid, userid);
                 ShowMessage("驳回成功!");
                 btn_back.Enabled = false;
                 btn_submit.Enabled = false;

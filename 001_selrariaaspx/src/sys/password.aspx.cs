@@ -93,7 +93,7 @@ namespace selraria.aspx.sys
             }
             catch
             {
-                this.msg = "请联系管理员检查系统邮箱设置!";
+                this.msg = "alert('请联系管理员检查系统邮箱设置!')";
             }
 
         }

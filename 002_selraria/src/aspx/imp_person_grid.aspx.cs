@@ -41,7 +41,7 @@ namespace selraria.aspx
                 oldfilename = Path.GetFileName(oldfilename);
 
                 string name = DateTime.Now.ToString("yyyyMMddHHmmss");
-                string relpath = Server.MapPath("../../upfile/") + name + oldfilename;
+                string relpath = Server.MapPath("../upfile/") + name + oldfilename;
                 //保存到绝对路径里
                 fileup.PostedFile.SaveAs(relpath);
                 string strcon = "Provider = Microsoft.Jet.OLEDB.4.0 ; Data Source = '" + relpath + "';Extended Properties='Excel 8.0;HDR=Yes;IMEX=1;'";

@@ -76,6 +76,8 @@ function OnRowClick(gridId, hiddenId, value) {
 
 // Double click on a row: the edit page url (under /aspx/) for record id, in a dialog of size w x h.
 function Ondbclk(url, id, w, h) {
+    // holiday_mx passes (url, per_id, hdid, yn): arguments that are no sizes go along as hdid and yn
+    if (w && !/px$|%$/.test(w)) return openModal(url + '?id=' + id + '&hdid=' + w + '&yn=' + (h || ''));
     openModal(url + '?id=' + id, /px$|%$/.test(w || '') ? w : null, /px$|%$/.test(h || '') ? h : null);
 }
 

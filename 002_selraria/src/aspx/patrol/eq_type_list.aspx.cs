@@ -144,7 +144,7 @@ namespace selraria.aspx.patrol
 					{
 						sid=sid+","+id;
 					}
-					sql="delete from t_eq_type where id in (" +sid+")  delete from t_eqbaseinfo where type_id in (" +sid+") " ;
+					sql="delete from t_eq_type where id in (" +sid+")  delete from t_eqbaseinfo where eq_type in (" +sid+") " ;
 					con.executesql(sql);
 					msg="alert('删除成功!');window.location=window.location.href;window.parent.person.location.href='eq_grid.aspx';";
 				}

@@ -55,7 +55,7 @@ namespace selraria.aspx.sys
                 if( Page.Request.QueryString["FromPage"]=="frm_role_menu.aspx")
                     e.Item.Attributes.Add("onclick", "OnTRClick('dgrdRole','hdnItemIndex','hdnEditMode',parent.frames.rightFrame,'menu.aspx?FromPage=frm_role_menu.aspx&GROUPID=" + dgrdRole.DataKeys[e.Item.ItemIndex].ToString() + "')");
                 else    
-                    e.Item.Attributes.Add("onclick", "OnTRClick('dgrdRole','hdnItemIndex','hdnEditMode',parent.frames.rightFrame,'RoleUsers.aspx?FromPage=frm_role_menu.aspx&GROUPID=" + dgrdRole.DataKeys[e.Item.ItemIndex].ToString() + "')");
+                    e.Item.Attributes.Add("onclick", "OnTRClick('dgrdRole','hdnItemIndex','hdnEditMode',parent.frames.rightFrame,'RoleUsers.aspx?FromPage=frm_role_menu.aspx&roleid=" + dgrdRole.DataKeys[e.Item.ItemIndex].ToString() + "')");
                 ((HtmlInputHidden)e.Item.Cells[0].Controls[1]).Value=(e.Item.ItemIndex+1).ToString();
             }
         }

@@ -111,7 +111,7 @@ namespace selraria.aspx.sys
                 ViewState["OrderDire"] = "desc";
 
 
-                curdeptid = Session["deptid"].ToString();
+                curdeptid = per.Deptid;
 
                 allid(curdeptid);
                 
@@ -158,7 +158,7 @@ namespace selraria.aspx.sys
            
 
             string lsql = "select p.id,p.per_id,p.per_name,d.dept_name,p.duty from t_system_person p,t_system_department d" +
-                " where p.dept_id=d.id and p.per_id<>'"+Session["userid"].ToString()+"' and p.per_id in (select per_id from t_system_person where dept_id in ("+did+")) and p.per_id not in (select per_id from t_kq_authorize_agent) and p.per_id not in (select distinct creater from t_kq_authorize_agent)"+condition ;
+                " where p.dept_id=d.id and p.per_id<>'"+per.Userid+"' and p.per_id in (select per_id from t_system_person where dept_id in ("+did+")) and p.per_id not in (select per_id from t_kq_authorize_agent) and p.per_id not in (select distinct creater from t_kq_authorize_agent)"+condition ;
          
 
             DataView GridViewdv = con.getdataview(lsql, "a");

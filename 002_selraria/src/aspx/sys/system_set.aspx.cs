@@ -96,10 +96,11 @@ namespace selraria.aspx.sys
             }
             string gs = tb_custom.Text;
             string sn= tb_sn.Text;
-            string my_sn = getmac();
+            string my_sn = "";
             string des_sn = sn;
             try
             {
+                my_sn = getmac();
                 des_sn = des.DesDecrypt(des_sn, "CHANGEME");
             }
             catch

@@ -1,0 +1,1 @@
+<%@ Page Language="C#" Inherits="selraria.aspx.sys_html.users_data" %>

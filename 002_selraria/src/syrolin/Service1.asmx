@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" Class="selraria.syrolin.Service1" %>
