@@ -1,3 +1,4 @@
+using System.Text;
 using System.Text.Json;
 using System.Text.RegularExpressions;
 
@@ -183,7 +184,6 @@ public class CommonSystemTests
 
         var user = Staff(site, "pw");
         Assert.Contains("数据不存在,可能需要重新查询！", Site.LoggedIn(user, "pw").Get("/aspx/ExpExcel.aspx?Tit=x"));
-        Assert.Contains("系统出现错误", new Site().Get("/aspx/error.aspx"));
     }
 
     [Fact]
@@ -223,9 +223,9 @@ public class CommonSystemTests
         Assert.EndsWith("/frame/main.html", Site.LoggedIn(user, "reset1").Url);
     }
 
-    // The mail goes to the SMTP host of t_system_info, this machine; nothing listens there.
+    // The mail goes to the SMTP host of t_system_info, the mail server on this machine.
     [Fact]
-    public void ForgottenPasswordPageChecksCaptchaAndUserAndSaysWhenTheMailFails()
+    public void ForgottenPasswordPageChecksCaptchaAndUserAndMailsThePassword()
     {
         var ifUse = (string)Site.Sql("select if_use from t_system_info");
         try
@@ -239,15 +239,19 @@ public class CommonSystemTests
 
         Assert.Equal("127.0.0.1", Site.Sql("select email_smtp from t_system_info"));
         var site = new Site();
-        string Send(string user, bool rightCode)
+        string Send(string user, bool rightCode, string to = "someone@corp.example")
         {
             var code = Regex.Match(site.Html, @"id=""AuthCode1_code""[^>]*>([^<]*)<").Groups[1].Value;
-            return site.Post(new() { ["tb_perid"] = user, ["tb_email"] = "someone@corp.example", ["AuthCode1"] = rightCode ? code : "!!!!" }, "btn_pwd");
+            return site.Post(new() { ["tb_perid"] = user, ["tb_email"] = to, ["AuthCode1"] = rightCode ? code : "!!!!" }, "btn_pwd");
         }
         site.Get("/aspx/sys/password.aspx");
         Assert.DoesNotContain("alert(", Send("nobody" + Uid(""), false));
         Assert.Contains("alert('该用户不存在,请重输!')", Send("nobody" + Uid(""), true));
-        Assert.Contains("alert('发送失败,请联系管理员!')", Send("admin", true));
+        var to = Uid("pw") + "@corp.example";
+        Assert.Contains("alert('发送成功!')", Send("admin", true, to));
+        var mail = Site.Mails().Single(m => m.Contains("To: " + to));
+        var body = Encoding.UTF8.GetString(Convert.FromBase64String(mail[(mail.IndexOf("\n\n") + 2)..].Trim()));
+        Assert.Equal("admin 登录密码：admin", body);
     }
 
     [Fact]
@@ -263,11 +267,13 @@ public class CommonSystemTests
     }
 
     [Fact]
-    public void SystemSetShowsTheTrialAndRefusesALicenceCode()
+    public void SystemSetShowsTheMachineCodeAndRefusesALicenceCode()
     {
         var site = Site.LoggedIn();
         site.Get("/aspx/sys/system_set.aspx");
         Assert.Equal("", Site.Inputs(site.Html)["tb_sn"]);
+        var code = Site.Inputs(site.Post(new(), "btn_jq"))["tb_jq"];
+        Assert.Contains(code, Directory.EnumerateFileSystemEntries("/sys/class/net").Select(n => File.ReadAllText(n + "/address").Trim().Replace(":", "").ToUpper()));
         site.Post(new() { ["tb_custom"] = "示例单位", ["tb_sn"] = "0123456789ABCDEF0123456789ABCDEF" }, "btn_register");
         Assert.Contains("alert('注册号不正确!')", site.Html);
         Assert.Equal("", Site.Sql("select sn from t_system_info"));
@@ -293,5 +299,13 @@ public class CommonSystemTests
 
         Assert.Equal("success", site.Get($"/aspx/sys_html/users_data.aspx?method=deluser&id={a}"));
         Assert.Equal(0, Id("select count(*) from t_system_person where id=@i", ("i", a)));
+    }
+
+    [Fact]
+    public void AnUnhandledErrorLandsOnTheErrorPage()
+    {
+        var site = Site.LoggedIn();
+        Assert.Contains("系统出现错误,请与管理员联系!", site.Get("/aspx/sys_html/users_data.aspx?method=getlist&deptid=abc"));
+        Assert.StartsWith("/aspx/error.aspx", site.Url);
     }
 }

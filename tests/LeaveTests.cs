@@ -7,7 +7,6 @@ namespace selraria.tests;
 // password 123456): 9002 李班长 (bz_approve of 一班), 9003 王部长 (bm_approve), 9004 赵总 (ld_approve).
 // Flow 51 (leave types 41-43): bz_member -> bz_approve -> bm_approve (done there when days <= 3)
 // -> ld_approve (done at bm_approve when days <= 5) -> approved (3).
-// Mail goes to the pickup folder .data/mail under the repo root (or $SELRARIA_MAIL).
 public class LeaveTests
 {
     static readonly int Year = DateTime.Now.Year + 1;
@@ -54,18 +53,8 @@ public class LeaveTests
         return s.Post(new(), button);
     }
 
-    static string MailDir()
-    {
-        var env = Environment.GetEnvironmentVariable("SELRARIA_MAIL");
-        if (!string.IsNullOrEmpty(env)) return env;
-        var dir = new DirectoryInfo(AppContext.BaseDirectory);
-        while (dir != null && !File.Exists(Path.Combine(dir.FullName, "selraria.csproj"))) dir = dir.Parent;
-        return Path.Combine(dir!.FullName, ".data", "mail");
-    }
-
     static bool Mailed(string from, string to) =>
-        Directory.GetFiles(MailDir(), "*.eml").Select(File.ReadAllText)
-            .Any(m => m.Contains($"From: {from}@corp.example") && m.Contains($"To: {to}@corp.example"));
+        Site.Mails().Any(m => m.Contains($"From: {from}@corp.example") && m.Contains($"To: {to}@corp.example"));
 
     [Fact]
     public void ApplicationIsApprovedStepByStepWithMailToEachApprover()

@@ -69,6 +69,18 @@ public class LoginTests
         }
     }
 
+    // A licence (sn) is checked against this machine's code: one made for another refuses the login.
+    [Fact]
+    public void LoginWithALicenceForAnotherMachineIsRefused()
+    {
+        try
+        {
+            Site.Sql("update t_system_info set sn=@s", ("s", Encrypt("001122334455")));
+            Assert.Contains("非授权软件!", new Site().Login("admin", "admin"));
+        }
+        finally { Site.Sql("update t_system_info set sn=''"); }
+    }
+
     // t_system_info holds the trial's values DES-encrypted under the key the login page uses, as hex text.
     static System.Security.Cryptography.DES Key()
     {

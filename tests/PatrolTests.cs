@@ -311,6 +311,6 @@ public class PatrolTests
         string s = Sfx();
         Assert.Contains(">文件上传失败！</string>", Service("uploadfile", ("bytestr", " "), ("filename", s + ".jpg")));
         using var http = new HttpClient();
-        Assert.Equal(HttpStatusCode.NotFound, (await http.GetAsync(Site.Root + "/upfile/" + s + ".jpg")).StatusCode);
+        Assert.Contains("系统出现错误", await http.GetStringAsync(Site.Root + "/upfile/" + s + ".jpg"));
     }
 }

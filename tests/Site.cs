@@ -109,4 +109,13 @@ public class Site
         foreach (var (n, v) in args) cmd.Parameters.AddWithValue(n, v ?? DBNull.Value);
         return cmd.ExecuteScalar();
     }
+
+    // The messages the site has sent: the mail server on this machine keeps each as a file in
+    // .data/mail/new of the repo (a Maildir).
+    public static IEnumerable<string> Mails()
+    {
+        var dir = new DirectoryInfo(AppContext.BaseDirectory);
+        while (dir != null && !File.Exists(Path.Combine(dir.FullName, "selraria.csproj"))) dir = dir.Parent;
+        return Directory.GetFiles(Path.Combine(dir!.FullName, ".data", "mail", "new")).Select(File.ReadAllText);
+    }
 }

@@ -96,11 +96,10 @@ namespace selraria.aspx.sys
             }
             string gs = tb_custom.Text;
             string sn= tb_sn.Text;
-            string my_sn = "";
+            string my_sn = getmac();
             string des_sn = sn;
             try
             {
-                my_sn = getmac();
                 des_sn = des.DesDecrypt(des_sn, "CHANGEME");
             }
             catch
