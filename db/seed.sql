@@ -96,7 +96,7 @@ insert into t_system_menu(id, parent_id, menu_name, url, sort_id) values
   (20, 1, '系统设置',   '../aspx/sys/system_set.aspx',       '10'),
   (21, 1, '授权代理',   '../aspx/sys/Authorize_agent.aspx',  '11'),
   (22, 1, '修改密码',   '../aspx/sys/frm_SetPwd.aspx',       '12'),
-  (31, 2, '我的假期',   '../aspx/jq/holiday.aspx',           '1'),
+  (31, 2, '生成年休假', '../aspx/jq/holiday.aspx',           '1'),
   (32, 2, '员工假期',   '../aspx/jq/person_holiday.aspx',    '2'),
   (33, 2, '请假申请',   '../aspx/jq/holiday_apply.aspx',     '3'),
   (34, 2, '销假',       '../aspx/jq/cancel_holiday.aspx',    '4'),
@@ -108,7 +108,6 @@ insert into t_system_menu(id, parent_id, menu_name, url, sort_id) values
   (45, 3, '设备巡检',   '../aspx/tj/patrol_eq.aspx',         '5'),
   (46, 3, '巡检数据',   '../aspx/frm_patrol_data.aspx',      '6'),
   (51, 4, '设备类别',   '../aspx/patrol/eq_type_list.aspx',  '1'),
-  (52, 4, '设备信息',   '../aspx/patrol/eq_grid.aspx',       '2'),
   (53, 4, '设备导入',   '../aspx/patrol/imp_eq.aspx',        '3'),
   (54, 4, '巡检路线',   '../aspx/patrol/route_list.aspx',    '4'),
   (55, 4, '巡检计划',   '../aspx/patrol/frm_dept_plan.aspx', '5'),
@@ -118,7 +117,7 @@ alter sequence t_system_menu_id_seq restart with 101;
 -- rights: the system role sees and modifies every menu; staff (role 3) applies for leave
 insert into t_system_role_right(role_id, menu_id, if_modify, if_query) select 1, id, 1, 1 from t_system_menu;
 insert into t_system_role_right(role_id, menu_id, if_modify, if_query) values
-  (3, 22, 1, 1), (3, 31, 1, 1), (3, 33, 1, 1);
+  (3, 22, 1, 1), (3, 33, 1, 1);
 
 -- patrol: equipment types (t_eq_type is the 设备类别 rows: 81 above and a child), equipment,
 -- route 71's equipment in order, shifts (t_class ids = the 班次 rows), a plan, and today's
@@ -160,7 +159,7 @@ insert into t_system_person(per_id, per_name, sex, pwd, dept_id, duty, duty_type
                         where x.dept_name = any(string_to_array(v.manages, ','))) m on true;
 insert into t_system_role_user(role_id, per_id) values (3, '9001'), (5, '9002'), (11, '9003'), (15, '9004');
 insert into t_system_role_right(role_id, menu_id, if_modify, if_query)
-  select r.id, m.id, 1, 1 from (values (5), (11), (15)) r(id), (values (22), (31), (33)) m(id);
+  select r.id, m.id, 1, 1 from (values (5), (11), (15)) r(id), (values (22), (33)) m(id);
 -- 张员工's annual leave for the current year
 insert into t_person_holiday(per_id, nian, hd_id, hd_days, hd_times, use_days, use_times, s_date, e_date, memo)
 values ('9001', to_char(now(), 'yyyy'), 41, 10, 0, 0, 0,

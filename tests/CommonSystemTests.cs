@@ -11,10 +11,6 @@ public class CommonSystemTests
     static string Uid(string prefix) => prefix + Guid.NewGuid().ToString("N")[..8];
     static int Id(string sql, params (string, object)[] args) => Convert.ToInt32(Site.Sql(sql, args));
 
-    // The index ("0.1") of the node called name in a tree rendered by the TreeView.
-    static string Node(string html, string tree, string name) =>
-        Regex.Match(html, @"tvSel\('" + tree + @"','([\d.]+)',this\)[^>]*>" + Regex.Escape(name) + "<").Groups[1].Value;
-
     // department_edit.aspx as the dialog of department.aspx opens it ("增加" on the parent node).
     static int AddDept(Site site, string name, int parent = 1)
     {
@@ -46,7 +42,7 @@ public class CommonSystemTests
         var site = Site.LoggedIn();
         Assert.Contains("src=\"department.aspx\"", site.Get("/aspx/sys/frm_dept_per.aspx"));
         site.Get("/aspx/sys/department.aspx");
-        site.Post(new() { ["tvDept"] = Node(site.Html, "tvDept", "总部") }, "btnAdd");
+        site.Post(new() { ["tvDept"] = Site.Node(site.Html, "tvDept", "总部") }, "btnAdd");
         Assert.Contains("showModal('../showModal.aspx?url=sys/department_edit.aspx?action=add~id=1~", site.Html);
         Assert.Contains("src=\"sys/department_edit.aspx?action=add&id=1", site.Get("/aspx/showModal.aspx?url=sys/department_edit.aspx?action=add~id=1"));
 
@@ -57,7 +53,7 @@ public class CommonSystemTests
         Assert.Contains($"href=\"person.aspx?deptid={id}&amp;deptname={name}\" target=\"person\"", site.Get("/aspx/sys/department.aspx"));
 
         site.Get("/aspx/sys/department_tree.aspx");
-        site.Post(new() { ["tvDepart"] = Node(site.Html, "tvDepart", name) }, "Button1");
+        site.Post(new() { ["tvDepart"] = Site.Node(site.Html, "tvDepart", name) }, "Button1");
         Assert.Contains($"ret.ID='{id}';ret.Name='{name}'", site.Html);
         Assert.Contains($"selectper.aspx?deptid={id}", site.Get("/aspx/department.aspx"));
     }
@@ -73,7 +69,7 @@ public class CommonSystemTests
         AddPerson(site, per, "pw", child);
 
         site.Get("/aspx/sys/department.aspx");
-        site.Post(new() { ["tvDept"] = Node(site.Html, "tvDept", name) }, "btnModify");
+        site.Post(new() { ["tvDept"] = Site.Node(site.Html, "tvDept", name) }, "btnModify");
         Assert.Contains($"department_edit.aspx?action=modi~id={id}~", site.Html);
         site.Get($"/aspx/sys/department_edit.aspx?action=modi&id={id}&title=部门信息");
         Assert.Equal(name, Site.Inputs(site.Html)["tbDeptName"]);
@@ -82,7 +78,7 @@ public class CommonSystemTests
         Assert.Equal(renamed, Site.Sql("select dept_name from t_system_department where id=@i", ("i", id)));
 
         site.Get("/aspx/sys/department.aspx");
-        site.Post(new() { ["tvDept"] = Node(site.Html, "tvDept", renamed) }, "btnDelete");
+        site.Post(new() { ["tvDept"] = Site.Node(site.Html, "tvDept", renamed) }, "btnDelete");
         Assert.Contains("删除成功", site.Html);
         Assert.Equal(0, Id("select count(*) from t_system_department where id in (@a,@b)", ("a", id), ("b", child)));
         Assert.Equal(0, Id("select count(*) from t_system_person where per_id=@p", ("p", per)));

@@ -183,13 +183,15 @@ public class LeaveTests
         Assert.Contains("全部更新成功!", s.Post(new() { [prefix + "$tb_jq_days"] = "22" }, "btn_modify"));
         Assert.Equal(22m, Site.Sql("select jq_days from t_nxj where id=@i", ("i", id)));
 
-        // a person who started 250 years before the year falls into the new row
+        // a person who started 250 years before the year falls into the new row; one who started
+        // 590 years before, read after them, falls into no row and gets no days
         var pid = Random.Shared.Next(1000000, 9999999).ToString();
-        Site.Sql("insert into t_system_person(per_id,per_name,pwd,dept_id,work_time) values(@p,@p,'pw',1,'1840-05-01')", ("p", pid));
+        Site.Sql("insert into t_system_person(per_id,per_name,pwd,dept_id,work_time) values(@p,@p,'pw',1,'1840-05-01'),(@p||'x',@p,'pw',1,'1500-05-01')", ("p", pid));
         try
         {
             Assert.Contains("\"type\":\"success\"", s.Get("/aspx/jq/holiday.aspx?method=nxj&nian=2090"));
             Assert.Equal(22m, Site.Sql("select hd_days from t_person_holiday where per_id=@p and nian='2090' and hd_id=41", ("p", pid)));
+            Assert.Equal(0m, Site.Sql("select hd_days from t_person_holiday where per_id=@p||'x' and nian='2090' and hd_id=41", ("p", pid)));
         }
         finally
         {
@@ -214,6 +216,17 @@ public class LeaveTests
         Assert.Matches($"{pid}</td><td>员工{pid}</td><td>一班</td><td>病假</td><td>{Year}</td><td>20.00</td><td>0</td><td>2.00</td><td>1</td><td>18.00<", grid);
         Assert.Contains($"Ondbclk(&#39;tj/holiday_mx_record.aspx&#39;,&#39;{pid}&#39;,&#39;43&#39;,&#39;{Year}&#39;)", grid);
         Assert.Contains("员工" + pid, s.Get("/aspx/ExpExcel.aspx?Tit=员工假期明细"));
+
+        // 部门: the picker the page opens hands back the department picked; the list keeps to its people
+        Quota("9004", 43, 5, 0);
+        var picker = Regex.Match(s.Get("/aspx/tj/holiday_mx.aspx"), @"function selDept\(\) \{\s*showModal\('\.\./([^']+)'").Groups[1].Value;
+        var p = Site.LoggedIn();
+        p.Get("/aspx/" + picker);
+        var dept = Site.Sql("select id from t_system_department where dept_name='一班'");
+        Assert.Contains($"ret.ID='{dept}';ret.Name='一班'", p.Post(new() { ["tvDepart"] = Site.Node(p.Html, "tvDepart", "一班") }, "Button1"));
+        s.Post(new() { ["ddl_year"] = Year.ToString(), ["hd_dept_id"] = dept.ToString() }, "btnSearch");
+        Assert.Equal(Site.Sql("select count(*) from t_person_holiday h join t_system_person p using(per_id) where p.dept_id=@d and nian=@y", ("d", dept), ("y", Year.ToString())).ToString(),
+            Regex.Match(s.Html, "id=\"Pager1_rec\">(\\d+)<").Groups[1].Value);
 
         Assert.Contains("员工" + pid, s.Get($"/aspx/tj/holiday_mx_record.aspx?id={pid}&hdid=43&yn={Year}"));
         Assert.Contains("员工" + pid, s.Get($"/aspx/tj/leave_record.aspx?perid={pid}&hd=43&date1={Year}-10"));

@@ -100,6 +100,10 @@ public class Site
         return m.Success ? m.Groups[2].Success ? m.Groups[2].Value : m.Groups[3].Success ? m.Groups[3].Value : m.Groups[4].Value : null;
     }
 
+    // The index ("0.1") of the node called name in a tree rendered by the TreeView.
+    public static string Node(string html, string tree, string name) =>
+        Regex.Match(html, @"tvSel\('" + tree + @"','([\d.]+)',this\)[^>]*>" + Regex.Escape(name) + "<").Groups[1].Value;
+
     // Runs SQL on the site's database (PostgreSQL behind the SQL Server stand-in).
     public static object Sql(string sql, params (string, object)[] args)
     {

@@ -136,6 +136,7 @@ namespace selraria.aspx.jq
                 temp_per_id = dr2["per_id"].ToString();
                 //计算工龄
                 ngl = int.Parse(nian) - int.Parse(sjm);
+                jq = 0.0;
                 for (int i = 0; i < arynxj.Count; i++)
                 {
                     if (ngl >= arynxj[i].min1 && ngl < arynxj[i].max1)

@@ -42,7 +42,7 @@
 </form>
 <script>
 function selDept() {
-    showModal('../department.aspx', function (ret) {
+    showModal('../sys/department_tree.aspx', function (ret) {
         if (ret) { document.getElementById('hd_dept_id').value = ret.ID; document.getElementById('tb_dept').value = ret.Name; }
     }, '400px', '460px');
 }

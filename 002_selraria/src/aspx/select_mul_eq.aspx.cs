@@ -9,7 +9,7 @@ namespace selraria.aspx
 {
 	/// <summary>
 	/// select_mul_eq: 选择多个设备 (patrol/route_eq_list.aspx opens it as ../showModal.aspx?url=select_mul_eq.aspx);
-	/// written after select_mul_class, it returns ret.ID (设备编号 eq_id) and ret.Name.
+	/// it returns ret.ID (设备编号 eq_id) and ret.Name.
 	/// </summary>
     public class select_mul_eq : System.Web.UI.Page
 	{

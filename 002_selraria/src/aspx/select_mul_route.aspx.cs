@@ -9,7 +9,7 @@ namespace selraria.aspx
 {
 	/// <summary>
 	/// select_mul_route: 选择多条巡检路线 for patrol/plan_edit.aspx (its btn_route, whose picker the
-	/// code does not name); written after select_mul_class, it returns ret.ID (ids) and ret.Name.
+	/// code does not name); it returns ret.ID (ids) and ret.Name.
 	/// </summary>
     public class select_mul_route : System.Web.UI.Page
 	{

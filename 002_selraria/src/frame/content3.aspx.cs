@@ -125,8 +125,7 @@ namespace selraria.frame
 		
 		/// <summary>
 		/// Runs its setup only on the first request. The user, department and role values go into
-		/// ViewState, so later postbacks such as paging reuse them instead of reading per again. No
-		/// grid is bound here.
+		/// ViewState, so later postbacks such as paging reuse them instead of reading per again.
 		/// </summary>
 		protected void Page_Load(object sender, EventArgs e)
 		{

@@ -10,7 +10,7 @@ namespace selraria.aspx.patrol
 {
 	/// <summary>
 	/// plan_grid: 部门的巡检计划 (department.aspx opens it as plan_grid.aspx?deptid=..&amp;deptname=.. in
-	/// frm_dept_plan.aspx); written after eq_grid, it adds and modifies through plan_edit.aspx.
+	/// frm_dept_plan.aspx); it adds and modifies through plan_edit.aspx.
 	/// </summary>
 	public class plan_grid : pagebase
 	{

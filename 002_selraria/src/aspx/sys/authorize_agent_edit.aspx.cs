@@ -12,7 +12,7 @@ namespace selraria.aspx.sys
 	/// Hands the logged-in person's roles and managed departments to an agent picked with
 	/// select_agent.aspx, keeping the agent's own roles and departments in t_kq_authorize_agent,
 	/// from which Authorize_agent.aspx (btn_del) gives them back. Authorize_agent.aspx (btn_add)
-	/// opens it; written after person_edit.aspx.
+	/// opens it.
 	/// </summary>
 	public class authorize_agent_edit : pagebase
 	{

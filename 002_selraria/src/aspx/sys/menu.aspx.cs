@@ -10,7 +10,7 @@ namespace selraria.aspx.sys
 {
 	/// <summary>
 	///	A role's rights on the menus (t_system_role_right), for the role given by GROUPID; role.aspx
-	///	opens it in frm_role_menu.aspx. Written after userright.aspx, which keeps a user's own rights.
+	///	opens it in frm_role_menu.aspx.
 	/// </summary>
 	public class menu : pagebase
 	{
