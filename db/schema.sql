@@ -57,7 +57,8 @@ create table t_system_baseinfo (
   info_code   varchar(50),
   info_name   varchar(100),
   info_desc   varchar(200),
-  sort_id     varchar(20)     -- written as text, may be ''
+  sort_id     varchar(20),    -- written as text, may be ''
+  parent_id   int default 0   -- the tree of the 设备类别 rows (t_eq_type)
 );
 
 create table t_system_role_user (
@@ -199,7 +200,6 @@ create table t_kq_log (
 -- The equipment types are one list under two names: the tree of eq_type_list/eq_type_edit
 -- (t_eq_type) and the 设备类别 base data that equipment rows point at (eq_edit, eq_grid, imp_eq).
 -- t_eq_type is a view on those base data rows; an insert into it makes a 设备类别 row.
-alter table t_system_baseinfo add column parent_id int default 0;
 create view t_eq_type as
   select id, parent_id, info_name as type_name, sort_id, info_type
     from t_system_baseinfo where info_type = '设备类别';

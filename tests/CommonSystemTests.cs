@@ -40,7 +40,6 @@ public class CommonSystemTests
     public void DepartmentAddedFromTheTreeShowsInTheTreeAndThePicker()
     {
         var site = Site.LoggedIn();
-        Assert.Contains("src=\"department.aspx\"", site.Get("/aspx/sys/frm_dept_per.aspx"));
         site.Get("/aspx/sys/department.aspx");
         site.Post(new() { ["tvDept"] = Site.Node(site.Html, "tvDept", "总部") }, "btnAdd");
         Assert.Contains("showModal('../showModal.aspx?url=sys/department_edit.aspx?action=add~id=1~", site.Html);

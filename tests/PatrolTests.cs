@@ -5,7 +5,7 @@ using System.Text.RegularExpressions;
 namespace selraria.tests;
 
 // Patrol: equipment types and equipment, routes and their equipment, plans per department, shifts,
-// the patrol reports over the seeded patrol (route 71 today: EQ001 twice, EQ002 once, unusual),
+// the patrol reports (the seeded patrol of route 71 today: EQ001 twice, EQ002 once, unusual),
 // and the handhelds' web service.
 public class PatrolTests
 {
@@ -213,23 +213,31 @@ public class PatrolTests
         var site = Site.LoggedIn();
         site.Get("/aspx/patrol/class_edit.aspx?id=");
         var html = site.Post(new() { ["tb_class_name"] = "", ["tb_on_time"] = "08:00", ["tb_off_time"] = "16:00" }, "btnSave");
-        Assert.Equal("", Alert(html));
+        Assert.Contains("<span id=\"RequiredFieldValidator2\" style=\"color:Red;\">班次名称不能为空</span>", html);
         Assert.Equal(0L, Site.Sql("select count(*) from t_class where class_name = ''"));
     }
 
     static readonly Dictionary<string, string> AllDates = new() { ["txtsdate"] = "2000-01-01", ["txtedate"] = "2100-01-01" };
 
+    // class_dw and patrol_dw add up a department's patrol records of a shift on a day: records of
+    // 1 and 2 points, each of 2 rounds of a 2-point route, make 3 of 4 points, 75.00%.
     [Fact]
-    public void Reports_ShowTheSeededPatrol_ItsRecordsAndDetails_AndExport()
+    public void Reports_CountThePatrol_ShowItsRecordsAndDetails_AndExport()
     {
         var site = Site.LoggedIn();
+        string dept = "部" + Sfx();
+        var did = Site.Sql("insert into t_system_department(parent_id, dept_name) values (1, @n) returning id", ("n", dept));
+        foreach (var n in new[] { 1, 2 })
+            Site.Sql("insert into t_patrol_record(per_id, dept_id, class_id, route_id, patrol_date, times, patrol_num, route_eq_num, route_eq_num_total, class_eq_num_total) " +
+                "values ('admin', @d, 61, 71, '2001-03-04', 2, @n, 2, 4, 4)", ("d", did), ("n", n));
+        var day = new Dictionary<string, string> { ["txtsdate"] = "2001-03-04", ["txtedate"] = "2001-03-04", ["hd_dept_id"] = did.ToString() };
         site.Get("/aspx/tj/class_dw.aspx");
-        var html = site.Post(new(AllDates) { ["ddl_class"] = "61", ["hd_dept_id"] = "1" }, "btnSearch");
-        Assert.Matches("总部</td><td>白班</td><td>4</td><td>3</td>", html);
+        var html = site.Post(new(day) { ["ddl_class"] = "61" }, "btnSearch");
+        Assert.Matches(dept + "</td><td>白班</td><td>4</td><td>3</td>", html);
 
         site.Get("/aspx/tj/patrol_dw.aspx");
-        html = site.Post(new(AllDates) { ["ddl_route"] = "71" }, "btnSearch");
-        Assert.Matches("一号路线</td><td>2</td><td>2</td><td>4</td><td>3</td><td>75.00</td>", html);
+        html = site.Post(new(day) { ["ddl_route"] = "71" }, "btnSearch");
+        Assert.Matches(dept + "</td><td>白班</td><td>一号路线</td><td>2</td><td>2</td><td>4</td><td>3</td><td>75.00</td>", html);
         html = site.Post(new(), "btn_exp_all");
         Assert.Contains("/aspx/ExpExcel.aspx", site.Url);
         Assert.Contains("一号路线", html);
@@ -291,7 +299,7 @@ public class PatrolTests
         Assert.Contains("<eq_name>2号风机</eq_name>", Service("getdatatable1", ("sql", "select eq_name from t_eqbaseinfo where eq_id = 'EQ002'"), ("strtable", "t")));
 
         string s = Sfx();
-        Service("executesql", ("sql", $"insert into t_patrol_data(per_id, eq_id, class_id, patrol_date) values ('pda{s}', 'EQ001', 61, getdate())"));
+        Service("executesql", ("sql", $"insert into t_patrol_data(per_id, eq_id, class_id, patrol_date) values ('pda{s}', 'EQ001', 61, '2026-01-05 08:00')"));
         Assert.Equal(1L, Site.Sql("select count(*) from t_patrol_data where per_id = @p", ("p", "pda" + s)));
 
         using var http = new HttpClient();

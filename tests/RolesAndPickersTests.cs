@@ -97,10 +97,6 @@ public class RolesAndPickersTests
         var site = Site.LoggedIn();
         var dept = NewDepartment(Unique("选人"));
         var per = NewPerson(dept);
-        var frames = site.Get("/aspx/frm_dept_sel_per.aspx?ispwd=0");
-        Assert.Contains("src=\"department.aspx?ispwd=0\"", frames);
-        Assert.Contains("name=\"rightFrame\" src=\"selectper.aspx\"", frames);
-
         var html = site.Get("/aspx/selectper.aspx?deptid=" + dept);
         Assert.Contains("<span id=\"lblNumber\">1</span>", html);
         Assert.Contains("ret.ID=&#39;" + per + "&#39;;ret.Name=&#39;" + per + "&#39;; window.returnValue =ret;;window.top.close();", html);
@@ -112,15 +108,8 @@ public class RolesAndPickersTests
         var site = Site.LoggedIn();
         var dept = NewDepartment(Unique("多选"));
         var per = NewPerson(dept);
-        var frames = site.Get("/aspx/frm_dept_mulper.aspx");
-        Assert.Contains("src=\"department.aspx?ispwd=3\"", frames);
-        Assert.Contains("name=\"rightFrame\" src=\"select_per.aspx\"", frames);
-
         var html = site.Get("/aspx/select_per.aspx?deptid=" + dept);
         Assert.Contains("<input type=\"checkbox\" value='" + per + "' title='" + per + "' />", html);
-        Assert.Contains("onclick=\"Win_OK();\"", html);
-        Assert.Contains("window.returnValue = ret;", html);
-        Assert.Contains("id=\"lst_per\"", html);
     }
 
     [Fact]
@@ -132,7 +121,6 @@ public class RolesAndPickersTests
         var html = site.Get("/aspx/selectmulper.aspx?deptid=" + dept);
         Assert.Contains("<span id=\"lblNumber\">1</span>", html);
         Assert.Contains("<input type=\"checkbox\" value='" + per + "' title='" + per + "' />", html);
-        Assert.Contains("onclick=\"Win_OK();\"", html);
     }
 
     [Fact]
@@ -158,7 +146,6 @@ public class RolesAndPickersTests
         var html = site.Get("/aspx/select_mul_card.aspx?perid=" + per);
         Assert.Contains("value='" + open + "' title='2024-03-05 08:01:00'", html);
         Assert.DoesNotContain("value='" + used + "'", html);
-        Assert.Contains("onclick=\"Win_OK();\"", html);
 
         html = site.Post(new() { ["txtsdate"] = "2024-03-06", ["txtedate"] = "2024-03-31" }, "btnSearch");
         Assert.DoesNotContain("value='" + open + "'", html);

@@ -23,11 +23,11 @@ namespace System.Data.OleDb
 
     public sealed class OleDbConnection
     {
-        public string ConnectionString;
+        private readonly string connectionString;
 
         public OleDbConnection(string connectionString)
         {
-            ConnectionString = connectionString;
+            this.connectionString = connectionString;
         }
 
         public void Open()
@@ -52,7 +52,7 @@ namespace System.Data.OleDb
 
         internal List<DataTable> ReadWorkbook()
         {
-            string file = Regex.Match(ConnectionString, @"Data Source\s*=\s*'?([^';]*)", RegexOptions.IgnoreCase).Groups[1].Value.Trim();
+            string file = Regex.Match(connectionString, @"Data Source\s*=\s*'?([^';]*)", RegexOptions.IgnoreCase).Groups[1].Value.Trim();
             List<DataTable> sheets = new List<DataTable>();
             using (FileStream stream = File.Open(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             using (IExcelDataReader reader = ExcelReaderFactory.CreateReader(stream))

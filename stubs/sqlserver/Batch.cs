@@ -1,6 +1,6 @@
 // Part of the TDS stand-in for SQL Server (see Program.cs): runs one T-SQL batch (or the text of
 // an sp_executesql call, or a stored procedure) on PostgreSQL and writes its results as TDS tokens.
-// begin/commit/rollback tran, if, declare/set/select of @variables and return are carried out here;
+// begin/commit/rollback tran, if, declare/set of @variables and return are carried out here;
 // every other statement goes to PostgreSQL after SqlRewriter.Rewrite.
 using System;
 using System.Collections.Generic;
@@ -19,7 +19,6 @@ namespace SqlServerStandIn
         readonly bool rpc;                                     // inside an RPC: DONEINPROC, no closing DONE
         public readonly Dictionary<string, object> Params = new(StringComparer.OrdinalIgnoreCase);
         readonly Dictionary<string, object> vars = new(StringComparer.OrdinalIgnoreCase);
-        long rowCount;
         bool batchTran;                                        // a transaction this batch began
         string current = "";
         public bool Failed;
@@ -41,23 +40,13 @@ namespace SqlServerStandIn
             Finish();
         }
 
+        // The pages' stored procedures are PostgreSQL functions returning void (db/schema.sql).
         public void RunProc(string name, List<KeyValuePair<string, object>> ps)
         {
             try
             {
-                current = name;
-                string kind = null;
-                bool isVoid = false;
-                using (var cmd = new NpgsqlCommand("select prokind::text, prorettype = 'void'::regtype from pg_proc where proname = $1 limit 1", s.Pg()))
-                {
-                    cmd.Parameters.AddWithValue(name);
-                    using var rd = cmd.ExecuteReader();
-                    if (rd.Read()) { kind = rd.GetString(0); isVoid = rd.GetBoolean(1); }
-                }
-                if (kind == null) throw new Exception("Could not find stored procedure '" + name + "'.");
-                string args = string.Join(", ", ps.Select(p => p.Key.TrimStart('@').ToLowerInvariant() + " => " + SqlRewriter.Literal(p.Value)));
-                current = kind == "p" ? "call " + name + "(" + args + ")" : isVoid ? "select " + name + "(" + args + ")" : "select * from " + name + "(" + args + ")";
-                Query(current, kind != "p" && !isVoid);
+                current = "select " + name + "(" + string.Join(", ", ps.Select(p => p.Key.TrimStart('@').ToLowerInvariant() + " => " + SqlRewriter.Literal(p.Value))) + ")";
+                Query(current, false);
             }
             catch (Exception e) { Fail(e); }
             Finish();
@@ -102,7 +91,7 @@ namespace SqlServerStandIn
                 case "begin":
                     if (!BlockBegin(t)) { s.Execute("begin"); s.InTran = batchTran = true; }
                     return i + 1;
-                case "end": case "go": case "print":
+                case "end":
                     return i + 1;
                 case "commit": case "rollback":
                     s.InTran = batchTran = false;
@@ -132,9 +121,6 @@ namespace SqlServerStandIn
                     if (sig.Count > 2 && sig[1].Kind == K.Var && sig[2].Text == "=")
                         vars[sig[1].Text] = Scalar(Expr(sig, 3, sig.Count));
                     return i + 1;                              // other SET options do not apply here
-                case "select":
-                    if (sig.Count > 2 && sig[1].Kind == K.Var && sig[2].Text == "=") { SelectAssign(sig); return i + 1; }
-                    break;
             }
             current = SqlRewriter.Rewrite(t, Resolve);
             Query(current, true);
@@ -146,30 +132,6 @@ namespace SqlServerStandIn
             var r = new List<Tok> { new Tok(K.Raw, "select ") };
             for (int k = from; k < to; k++) { r.Add(sig[k]); r.Add(new Tok(K.Space, " ")); }
             return r;
-        }
-
-        // select @a = x, @b = y from ...: the variables take the values of the last row.
-        void SelectAssign(List<Tok> sig)
-        {
-            int end = SqlRewriter.SelectListEnd(sig, 0, out _);
-            var names = new List<string>();
-            var q = new List<Tok> { new Tok(K.Raw, "select ") };
-            foreach (var (a, b) in SqlRewriter.Parts(sig, 1, end))
-            {
-                if (names.Count > 0) q.Add(new Tok(K.Comma, ","));
-                names.Add(sig[a].Text);
-                for (int k = a + 2; k < b; k++) { q.Add(sig[k]); q.Add(new Tok(K.Space, " ")); }
-            }
-            for (int k = end; k < sig.Count; k++) { q.Add(new Tok(K.Space, " ")); q.Add(sig[k]); }
-            current = SqlRewriter.Rewrite(q, Resolve);
-            using var cmd = new NpgsqlCommand(current, s.Pg());
-            using var rd = cmd.ExecuteReader();
-            rowCount = 0;
-            while (rd.Read())
-            {
-                rowCount++;
-                for (int k = 0; k < names.Count; k++) vars[names[k]] = rd.IsDBNull(k) ? null : rd.GetValue(k);
-            }
         }
 
         object Scalar(List<Tok> q)
@@ -184,12 +146,7 @@ namespace SqlServerStandIn
         {
             if (v.Kind == K.Global)
             {
-                switch (v.Low)
-                {
-                    case "@@error": return "0";                // a failed statement ends the batch
-                    case "@@rowcount": return rowCount.ToString(CultureInfo.InvariantCulture);
-                    case "@@trancount": return s.InTran ? "1" : "0";
-                }
+                if (v.Low == "@@error") return "0";            // a failed statement ends the batch
                 throw new Exception(v.Text + " is not supported by the stand-in.");
             }
             if (vars.TryGetValue(v.Text, out var o) || Params.TryGetValue(v.Text, out o)) return SqlRewriter.Literal(o);
@@ -225,12 +182,11 @@ namespace SqlServerStandIn
             pending = false;
         }
 
-        enum Col { I2, I4, I8, Bit, F4, F8, Dec, Date, Bin, Str }
+        enum Col { I4, I8, F8, Dec, Date, Str }
 
         static Col ColOf(Type t) =>
-            t == typeof(short) ? Col.I2 : t == typeof(int) ? Col.I4 : t == typeof(long) || t == typeof(uint) ? Col.I8 :
-            t == typeof(bool) ? Col.Bit : t == typeof(float) ? Col.F4 : t == typeof(double) ? Col.F8 :
-            t == typeof(decimal) ? Col.Dec : t == typeof(DateTime) || t == typeof(DateOnly) ? Col.Date : t == typeof(byte[]) ? Col.Bin : Col.Str;
+            t == typeof(int) ? Col.I4 : t == typeof(long) ? Col.I8 : t == typeof(double) ? Col.F8 :
+            t == typeof(decimal) ? Col.Dec : t == typeof(DateTime) ? Col.Date : Col.Str;
 
         // Runs one statement; rows go back as COLMETADATA + ROW tokens, then a DONE with its count.
         void Query(string sql, bool sendRows)
@@ -241,7 +197,6 @@ namespace SqlServerStandIn
                 int n = rd.RecordsAffected;
                 string verb = sql.TrimStart().Split(' ', '\n', '\t', '\r')[0].ToLowerInvariant();
                 int code = verb == "insert" ? 0xC3 : verb == "delete" ? 0xC4 : verb == "update" ? 0xC5 : 0;
-                rowCount = Math.Max(n, 0);
                 if (code != 0 && n >= 0) Done(0x10, code, n); else Done(0, 0, 0);
                 return;
             }
@@ -257,7 +212,6 @@ namespace SqlServerStandIn
                 {
                     if (rd.IsDBNull(i)) continue;
                     object v = rd.GetValue(i);
-                    if (v is DateOnly day) v = day.ToDateTime(TimeOnly.MinValue);
                     if (cols[i] == Col.Str) v = System.Convert.ToString(v, CultureInfo.InvariantCulture);
                     else if (v is DateTime d && d.Kind == DateTimeKind.Utc) v = d.ToLocalTime();
                     else if (v is decimal m) scale[i] = Math.Max(scale[i], (decimal.GetBits(m)[3] >> 16) & 0xFF);
@@ -274,15 +228,11 @@ namespace SqlServerStandIn
                 w.U16(0x0001);                                 // nullable
                 switch (cols[i])
                 {
-                    case Col.I2: w.Byte(0x26); w.Byte(2); break;
                     case Col.I4: w.Byte(0x26); w.Byte(4); break;
                     case Col.I8: w.Byte(0x26); w.Byte(8); break;
-                    case Col.Bit: w.Byte(0x68); w.Byte(1); break;
-                    case Col.F4: w.Byte(0x6D); w.Byte(4); break;
                     case Col.F8: w.Byte(0x6D); w.Byte(8); break;
                     case Col.Dec: w.Byte(0x6A); w.Byte(17); w.Byte(38); w.Byte(scale[i]); break;
                     case Col.Date: w.Byte(0x6F); w.Byte(8); break;
-                    case Col.Bin: w.Byte(0xA5); w.U16(0xFFFF); break;
                     default: w.Byte(0xE7); w.U16(0xFFFF); w.Bytes(Tds.Collation); break;
                 }
                 string name = rd.GetName(i);
@@ -293,7 +243,6 @@ namespace SqlServerStandIn
                 w.Byte(0xD1);                                  // ROW
                 for (int i = 0; i < nc; i++) Value(cols[i], r[i], scale[i]);
             }
-            rowCount = rows.Count;
             Done(0x10, 0xC1, rows.Count);
         }
 
@@ -321,16 +270,13 @@ namespace SqlServerStandIn
         {
             if (v == null)
             {
-                if (c is Col.Str or Col.Bin) w.U64(-1); else w.Byte(0);
+                if (c == Col.Str) w.U64(-1); else w.Byte(0);
                 return;
             }
             switch (c)
             {
-                case Col.I2: w.Byte(2); w.U16((short)v); break;
                 case Col.I4: w.Byte(4); w.U32((int)v); break;
-                case Col.I8: w.Byte(8); w.U64(System.Convert.ToInt64(v)); break;
-                case Col.Bit: w.Byte(1); w.Byte((bool)v ? 1 : 0); break;
-                case Col.F4: w.Byte(4); w.Bytes(BitConverter.GetBytes((float)v)); break;
+                case Col.I8: w.Byte(8); w.U64((long)v); break;
                 case Col.F8: w.Byte(8); w.Bytes(BitConverter.GetBytes((double)v)); break;
                 case Col.Dec:
                     {
@@ -352,7 +298,7 @@ namespace SqlServerStandIn
                     }
                 default:
                     {
-                        byte[] b = v as byte[] ?? Encoding.Unicode.GetBytes((string)v);
+                        byte[] b = Encoding.Unicode.GetBytes((string)v);
                         w.U64(b.Length);
                         if (b.Length > 0) { w.U32(b.Length); w.Bytes(b); }
                         w.U32(0);

@@ -2,7 +2,7 @@
 // PostgreSQL through Npgsql. It listens on 127.0.0.1:TDS_PORT (default 1433) and connects to
 // PostgreSQL with the Npgsql connection string in PG_CONN. It answers PRELOGIN (encryption not
 // supported), LOGIN7 (any login), SQL batches, RPCs (sp_executesql with its parameters and stored
-// procedures by name), transaction-manager requests and attention, sending rows back with the TDS
+// procedures by name) and attention, sending rows back with the TDS
 // types SQL Server would use and PostgreSQL errors as TDS errors. SqlRewriter.cs changes the T-SQL
 // only where PostgreSQL cannot take it as written; Batch.cs runs it.
 using System;
@@ -45,7 +45,6 @@ namespace SqlServerStandIn
         int packetSize = 4096;
         byte packetId;
         uint tdsVersion = 0x74000004;
-        long tranId;
         public bool InTran;
 
         public Session(TcpClient client, NpgsqlDataSource source)
@@ -76,7 +75,6 @@ namespace SqlServerStandIn
                             case 0x10: Login(msg, w); break;
                             case 0x01: Batch(msg, w); break;
                             case 0x03: Rpc(msg, w); break;
-                            case 0x0E: TransactionManager(msg, w); break;
                             case 0x06: w.Done(0xFD, 0x20, 0, 0); break;    // attention: acknowledge
                             default: return;
                         }
@@ -219,42 +217,17 @@ namespace SqlServerStandIn
                 }
                 bool last = !r.More;
                 if (!last) r.U8();                             // batch separator
-                name = name.Replace("[", "").Replace("]", "");
-                if (name.Contains('.')) name = name.Substring(name.LastIndexOf('.') + 1);
-                name = name.ToLowerInvariant();
                 var b = new Batch(this, w, true);
                 if (name == "sp_executesql")
                 {
                     for (int i = 2; i < ps.Count; i++) b.Params[ps[i].Key] = ps[i].Value;
                     b.Run(ps.Count > 0 ? ps[0].Value as string ?? "" : "");
                 }
-                else if (name == "sp_reset_connection") Reset();
                 else b.RunProc(name, ps);
                 w.Byte(0x79);                                  // RETURNSTATUS
                 w.U32(0);
                 w.Done(0xFE, (b.Failed ? 0x02 : 0) | (last ? 0 : 0x01), 0, 0);
             }
-        }
-
-        void TransactionManager(byte[] m, Tds w)
-        {
-            var r = new Reader(m, Headers);
-            int req = r.U16();
-            byte[] id = BitConverter.GetBytes(tranId);
-            if (req == 5)                                      // TM_BEGIN_XACT
-            {
-                Execute("begin");
-                InTran = true;
-                id = BitConverter.GetBytes(++tranId);
-                w.EnvChange(8, Tds.BVarbyte(id), Tds.BVarbyte(new byte[0]));
-            }
-            else if (req == 7 || req == 8)                     // TM_COMMIT_XACT, TM_ROLLBACK_XACT
-            {
-                InTran = false;
-                Execute(req == 7 ? "commit" : "rollback");
-                w.EnvChange(req == 7 ? 9 : 10, Tds.BVarbyte(new byte[0]), Tds.BVarbyte(id));
-            }
-            w.Done(0xFD, 0, 0, 0);
         }
     }
 
@@ -290,19 +263,7 @@ namespace SqlServerStandIn
             int type = U8();
             switch (type)
             {
-                case 0x1F: return null;
-                case 0x30: return Fixed(0x26, 1);
-                case 0x34: return Fixed(0x26, 2);
-                case 0x38: return Fixed(0x26, 4);
-                case 0x7F: return Fixed(0x26, 8);
-                case 0x32: return Fixed(0x68, 1);
-                case 0x3B: return Fixed(0x6D, 4);
-                case 0x3E: return Fixed(0x6D, 8);
-                case 0x3D: return Fixed(0x6F, 8);
-                case 0x3A: return Fixed(0x6F, 4);
-                case 0x3C: return Fixed(0x6E, 8);
-                case 0x7A: return Fixed(0x6E, 4);
-                case 0x26: case 0x68: case 0x6D: case 0x6E: case 0x6F: case 0x24:
+                case 0x26: case 0x68: case 0x6D: case 0x6F:    // intn, bitn, floatn, datetimen
                     {
                         U8();
                         int n = U8();
@@ -318,23 +279,12 @@ namespace SqlServerStandIn
                         Array.Copy(d, 1, mag, 0, Math.Min(12, n - 1));
                         return new decimal(BitConverter.ToInt32(mag, 0), BitConverter.ToInt32(mag, 4), BitConverter.ToInt32(mag, 8), d[0] == 0, (byte)scale);
                     }
-                case 0xE7: case 0xEF: case 0xA7: case 0xAF:
+                case 0xE7:                                     // nvarchar
                     {
                         int max = U16();
                         Take(5);
                         var d = max == 0xFFFF ? Plp() : Short();
-                        if (d == null) return null;
-                        return type is 0xE7 or 0xEF ? Encoding.Unicode.GetString(d) : Encoding.Latin1.GetString(d);
-                    }
-                case 0xA5: case 0xAD:
-                    return U16() == 0xFFFF ? Plp() : Short();
-                case 0x63: case 0x23:
-                    {
-                        I32();
-                        Take(5);
-                        int n = I32();
-                        if (n == -1) return null;
-                        return type == 0x63 ? Encoding.Unicode.GetString(Take(n)) : Encoding.Latin1.GetString(Take(n));
+                        return d == null ? null : Encoding.Unicode.GetString(d);
                     }
                 default:
                     throw new NotSupportedException("Parameter type 0x" + type.ToString("X2") + " is not supported by the stand-in.");
@@ -349,12 +299,8 @@ namespace SqlServerStandIn
                 case 0x26: return n == 1 ? d[0] : n == 2 ? BitConverter.ToInt16(d, 0) : n == 4 ? BitConverter.ToInt32(d, 0) : (object)BitConverter.ToInt64(d, 0);
                 case 0x68: return d[0] != 0;
                 case 0x6D: return n == 4 ? BitConverter.ToSingle(d, 0) : (object)BitConverter.ToDouble(d, 0);
-                case 0x6E: return n == 4 ? BitConverter.ToInt32(d, 0) / 10000m : (((long)BitConverter.ToInt32(d, 0) << 32) | BitConverter.ToUInt32(d, 4)) / 10000m;
-                case 0x6F:
-                    return n == 4
-                        ? new DateTime(1900, 1, 1).AddDays(BitConverter.ToUInt16(d, 0)).AddMinutes(BitConverter.ToUInt16(d, 2))
-                        : new DateTime(1900, 1, 1).AddDays(BitConverter.ToInt32(d, 0)).AddTicks((long)Math.Round(BitConverter.ToUInt32(d, 4) * (TimeSpan.TicksPerSecond / 300.0)));
-                default: return new Guid(d);
+                default:
+                    return new DateTime(1900, 1, 1).AddDays(BitConverter.ToInt32(d, 0)).AddTicks((long)Math.Round(BitConverter.ToUInt32(d, 4) * (TimeSpan.TicksPerSecond / 300.0)));
             }
         }
     }

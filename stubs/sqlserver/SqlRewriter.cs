@@ -165,8 +165,7 @@ namespace SqlServerStandIn
                     int nx = NextSig(toks, i);
                     return first != "update" || (nx >= 0 && toks[nx].Kind == K.Var);
                 case "insert": case "update": case "delete": case "begin": case "end": case "commit": case "rollback":
-                case "declare": case "if": case "else": case "return": case "print": case "go": case "exec":
-                case "execute": case "truncate":
+                case "declare": case "if": case "else": case "return":
                     return true;
             }
             return false;
@@ -234,16 +233,6 @@ namespace SqlServerStandIn
         public static string Rewrite(List<Tok> input, Func<Tok, string> resolve)
         {
             var t = input.Select(x => x.Kind is K.Var or K.Global ? new Tok(K.Raw, resolve(x)) : x).ToList();
-            for (int i = 0; i < t.Count; i++)
-            {
-                if (!t[i].Is("getdate")) continue;
-                int a = NextSig(t, i), b = a < 0 ? -1 : NextSig(t, a);
-                if (a >= 0 && b >= 0 && t[a].Kind == K.LParen && t[b].Kind == K.RParen)
-                {
-                    t.RemoveRange(i, b - i + 1);
-                    t.Insert(i, new Tok(K.Raw, "localtimestamp"));
-                }
-            }
             int f = NextSig(t, -1);
             if (f >= 0 && t[f].Is("delete"))
             {
@@ -256,25 +245,16 @@ namespace SqlServerStandIn
             return Text(t);
         }
 
-        // "select top N ..." -> "... limit N"; "alias = expr" in a select list -> "expr as alias".
+        // "alias = expr" in a select list -> "expr as alias".
         static void SelectLists(List<Tok> t)
         {
             for (int i = t.Count - 1; i >= 0; i--)
             {
                 if (!t[i].Is("select")) continue;
-                int end = SelectListEnd(t, i, out int scope);
+                int end = SelectListEnd(t, i, out _);
                 int k = NextSig(t, i);
                 if (k < 0 || k >= end) continue;
                 if (t[k].Is("distinct") || t[k].Is("all")) k = NextSig(t, k);
-                if (k >= 0 && k < end && t[k].Is("top"))
-                {
-                    int a = NextSig(t, k), last = a;
-                    string n = t[a].Text;
-                    if (t[a].Kind == K.LParen) { last = Match(t, a); n = Text(t.Skip(a + 1).Take(last - a - 1)); }
-                    t.Insert(scope, new Tok(K.Raw, " limit " + n + " "));
-                    t.RemoveRange(k, last - k + 1);
-                    end -= last - k + 1;
-                }
                 var parts = Parts(t, k, end);
                 for (int p = parts.Count - 1; p >= 0; p--)
                 {
@@ -310,19 +290,9 @@ namespace SqlServerStandIn
             }
         }
 
-        static readonly Dictionary<string, string> Styles = new()
-        {
-            ["1"] = "MM/DD/YY", ["101"] = "MM/DD/YYYY", ["2"] = "YY.MM.DD", ["102"] = "YYYY.MM.DD",
-            ["3"] = "DD/MM/YY", ["103"] = "DD/MM/YYYY", ["4"] = "DD.MM.YY", ["104"] = "DD.MM.YYYY",
-            ["5"] = "DD-MM-YY", ["105"] = "DD-MM-YYYY", ["10"] = "MM-DD-YY", ["110"] = "MM-DD-YYYY",
-            ["11"] = "YY/MM/DD", ["111"] = "YYYY/MM/DD", ["12"] = "YYMMDD", ["112"] = "YYYYMMDD",
-            ["8"] = "HH24:MI:SS", ["108"] = "HH24:MI:SS", ["24"] = "HH24:MI:SS", ["23"] = "YYYY-MM-DD",
-            ["20"] = "YYYY-MM-DD HH24:MI:SS", ["120"] = "YYYY-MM-DD HH24:MI:SS",
-            ["21"] = "YYYY-MM-DD HH24:MI:SS.MS", ["121"] = "YYYY-MM-DD HH24:MI:SS.MS", ["25"] = "YYYY-MM-DD HH24:MI:SS.MS",
-            ["126"] = "YYYY-MM-DD\"T\"HH24:MI:SS.MS",
-        };
 
-        // convert(type, x[, style]) -> cast(x as pgtype), or to_char for a date style into a string type.
+        // convert(type, x[, style]) -> cast(x as pgtype), or to_char for style 121 (ODBC canonical
+        // with milliseconds) into a string type.
         static void Converts(List<Tok> t)
         {
             for (int i = t.Count - 1; i >= 0; i--)
@@ -344,27 +314,18 @@ namespace SqlServerStandIn
         {
             var m = Regex.Match(Regex.Replace(type.ToLowerInvariant(), @"\s+", ""), @"^(\w+)(?:\((.*)\))?$");
             string bt = m.Groups[1].Value, len = m.Groups[2].Value;
-            bool str = bt is "varchar" or "nvarchar" or "char" or "nchar";
-            if (str && style != null && Styles.TryGetValue(style, out var fmt))
+            bool str = bt == "varchar";
+            if (str && style == "121")
             {
-                string s = "to_char((" + expr + ")::timestamp,'" + fmt + "')";
+                string s = "to_char((" + expr + ")::timestamp,'YYYY-MM-DD HH24:MI:SS.MS')";
                 return len is "" or "max" ? s : "substr(" + s + ",1," + len + ")";
             }
             string pg = bt switch
             {
-                "int" or "integer" or "bit" => "integer",
-                "bigint" => "bigint",
-                "smallint" or "tinyint" => "smallint",
                 "float" => "double precision",
-                "real" => "real",
-                "decimal" or "numeric" => len == "" ? "numeric" : "numeric(" + len + ")",
-                "money" or "smallmoney" => "numeric(19,4)",
-                "datetime" or "datetime2" or "smalldatetime" => "timestamp",
-                "date" => "date",
-                "time" => "time",
-                "varchar" or "nvarchar" or "char" or "nchar" => len is "" or "max" ? "text" : "varchar(" + len + ")",
-                "text" or "ntext" => "text",
-                "uniqueidentifier" => "uuid",
+                "decimal" => len == "" ? "numeric" : "numeric(" + len + ")",
+                "datetime" => "timestamp",
+                "varchar" => len is "" or "max" ? "text" : "varchar(" + len + ")",
                 _ => type,
             };
             return "cast(" + expr + " as " + pg + ")";
@@ -384,8 +345,6 @@ namespace SqlServerStandIn
                     string num = ((IFormattable)o).ToString(null, CultureInfo.InvariantCulture);
                     return !double.IsFinite(System.Convert.ToDouble(o)) ? Quote(num) : num.StartsWith("-") ? "(" + num + ")" : num;
                 case DateTime d: return "'" + d.ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture) + "'";
-                case DateOnly d: return "'" + d.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + "'";
-                case byte[] bytes: return "'\\x" + System.Convert.ToHexString(bytes) + "'";
                 case IFormattable f: return Quote(f.ToString(null, CultureInfo.InvariantCulture));
                 default: return Quote(o.ToString());
             }

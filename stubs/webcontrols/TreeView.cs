@@ -27,20 +27,6 @@ namespace Microsoft.Web.UI.WebControls
 
     public class TreeViewSelectEventArgs : EventArgs
     {
-        private readonly string oldNode;
-        private readonly string newNode;
-
-        public TreeViewSelectEventArgs(string oldNode, string newNode)
-        {
-            this.oldNode = oldNode;
-            this.newNode = newNode;
-        }
-
-        /// <summary>Index of the node selected before.</summary>
-        public string OldNode { get { return oldNode; } }
-
-        /// <summary>Index of the node selected now.</summary>
-        public string NewNode { get { return newNode; } }
     }
 
     public class TreeNode
@@ -114,16 +100,8 @@ namespace Microsoft.Web.UI.WebControls
 
         public void Add(TreeNode node)
         {
-            if (node.Owner != null)
-                node.Owner.Remove(node);
             node.Owner = this;
             list.Add(node);
-        }
-
-        public void Remove(TreeNode node)
-        {
-            if (list.Remove(node))
-                node.Owner = null;
         }
 
         public void Clear()
@@ -181,7 +159,6 @@ namespace Microsoft.Web.UI.WebControls
 
         private static readonly object EventSelectedIndexChange = new object();
         private readonly TreeNodeCollection nodes = new TreeNodeCollection(null);
-        private string oldIndex;
 
         public TreeView() : base(HtmlTextWriterTag.Div)
         {
@@ -246,7 +223,6 @@ namespace Microsoft.Web.UI.WebControls
             string current = SelectedNodeIndex;
             if (index == null || index == current || GetNodeFromIndex(index) == null)
                 return false;
-            oldIndex = current;
             SelectedNodeIndex = index;
             return true;
         }
@@ -258,13 +234,13 @@ namespace Microsoft.Web.UI.WebControls
 
         void IPostBackDataHandler.RaisePostDataChangedEvent()
         {
-            OnSelectedIndexChange(new TreeViewSelectEventArgs(oldIndex, SelectedNodeIndex));
+            OnSelectedIndexChange(new TreeViewSelectEventArgs());
         }
 
         void IPostBackEventHandler.RaisePostBackEvent(string eventArgument)
         {
             if (Select(eventArgument))
-                OnSelectedIndexChange(new TreeViewSelectEventArgs(oldIndex, SelectedNodeIndex));
+                OnSelectedIndexChange(new TreeViewSelectEventArgs());
         }
 
         protected override object SaveViewState()
