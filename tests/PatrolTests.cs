@@ -17,10 +17,6 @@ public class PatrolTests
     static string Dialog(string html) =>
         "/aspx/" + Regex.Match(html, @"showModal\('\.\./showModal\.aspx\?url=([^']*)'").Groups[1].Value.Replace("~", "&");
 
-    // The index of the tree node (iewc TreeView stand-in) showing text.
-    static string Node(string html, string tree, string text) =>
-        Regex.Match(html, "id=\"" + tree + "_n([\\d.]+)\"[^>]*>" + Regex.Escape(text) + "<").Groups[1].Value;
-
     // The checkbox of the picker tree node (asp:TreeView) showing text.
     static string Check(string html, string text) =>
         Regex.Match(html, "name=\"(\\w+_cs_\\d+)\" type=\"checkbox\" /><a[^>]*>" + Regex.Escape(text) + "<").Groups[1].Value;
@@ -33,14 +29,14 @@ public class PatrolTests
         var site = Site.LoggedIn();
         string s = Sfx(), type = "类" + s;
         var html = site.Get("/aspx/patrol/eq_type_list.aspx");
-        html = site.Post(new() { ["tvDept"] = Node(html, "tvDept", "通用设备") }, "btnAdd");
+        html = site.Post(new() { ["tvDept"] = Site.Node(html, "tvDept", "通用设备") }, "btnAdd");
         site.Get(Dialog(html));
         Assert.Equal("通用设备", Site.Inputs(site.Html)["tb_updept"]);
         Assert.Contains("alert('保存成功!');window.top.close();", site.Post(new() { ["tbDeptName"] = type }, "btnsave"));
         var tid = Site.Sql("select id from t_eq_type where type_name = @n and parent_id = 81", ("n", type));
         Assert.NotNull(tid);
         html = site.Get("/aspx/patrol/eq_type_list.aspx");
-        site.Get(Dialog(site.Post(new() { ["tvDept"] = Node(html, "tvDept", type) }, "btnModify")));
+        site.Get(Dialog(site.Post(new() { ["tvDept"] = Site.Node(html, "tvDept", type) }, "btnModify")));
         type = "类改" + s;
         Assert.Contains("alert('保存成功!')", site.Post(new() { ["tbDeptName"] = type }, "btnsave"));
         Assert.Equal(type, Site.Sql("select type_name from t_eq_type where id = @i and parent_id = 81", ("i", tid)));
@@ -75,7 +71,7 @@ public class PatrolTests
         var sub = Site.Sql("insert into t_eq_type(parent_id, type_name) values (@p, @n) returning id", ("p", top), ("n", "删子" + s));
         Site.Sql("insert into t_eqbaseinfo(eq_id, eq_name, eq_type) values (@e, 'x', @t)", ("e", "D" + s), ("t", sub));
         var html = site.Get("/aspx/patrol/eq_type_list.aspx");
-        html = site.Post(new() { ["tvDept"] = Node(html, "tvDept", "删" + s) }, "btnDelete");
+        html = site.Post(new() { ["tvDept"] = Site.Node(html, "tvDept", "删" + s) }, "btnDelete");
         Assert.Equal("删除成功!", Alert(html));
         Assert.Equal(0L, Site.Sql("select count(*) from t_system_baseinfo where id in (@a, @b)", ("a", top), ("b", sub)));
         Assert.Equal(0L, Site.Sql("select count(*) from t_eqbaseinfo where eq_id = @e", ("e", "D" + s)));
