@@ -214,19 +214,16 @@ namespace SqlServerStandIn
         static readonly HashSet<string> ListEnd = new() { "from", "into", "where", "group", "order", "having", "union", "except", "intersect", "for", "option" };
 
         // End of the select list that starts after t[sel] (a depth-0 FROM/WHERE/..., the closing paren or the end).
-        public static int SelectListEnd(List<Tok> t, int sel, out int scope)
+        static int SelectListEnd(List<Tok> t, int sel)
         {
-            int d = 0, end = -1;
-            scope = t.Count;
-            for (int j = sel + 1; j < t.Count; j++)
+            for (int j = sel + 1, d = 0; j < t.Count; j++)
             {
                 var x = t[j];
                 if (x.Kind == K.LParen) d++;
-                else if (x.Kind == K.RParen) { if (d == 0) { scope = j; break; } d--; }
-                else if (d == 0 && x.Kind == K.Semi) { scope = j; break; }
-                else if (d == 0 && end < 0 && x.Kind == K.Word && ListEnd.Contains(x.Low)) end = j;
+                else if (x.Kind == K.RParen) { if (d == 0) return j; d--; }
+                else if (d == 0 && (x.Kind == K.Semi || (x.Kind == K.Word && ListEnd.Contains(x.Low)))) return j;
             }
-            return end < 0 ? scope : end;
+            return t.Count;
         }
 
         // Rewrites one statement for PostgreSQL. resolve turns @variables/@@globals into SQL literals.
@@ -251,7 +248,7 @@ namespace SqlServerStandIn
             for (int i = t.Count - 1; i >= 0; i--)
             {
                 if (!t[i].Is("select")) continue;
-                int end = SelectListEnd(t, i, out _);
+                int end = SelectListEnd(t, i);
                 int k = NextSig(t, i);
                 if (k < 0 || k >= end) continue;
                 if (t[k].Is("distinct") || t[k].Is("all")) k = NextSig(t, k);
