@@ -304,11 +304,9 @@ create function len(text) returns int
 create function charindex(text, text) returns int
   language sql immutable as 'select case when $1 = '''' then 0 else position($1 in $2) end';
 
--- Oracle instr(s, find): the pages pass find unquoted when it is a number
-create function instr(text, text) returns int
-  language sql immutable as 'select position($2 in $1)';
-create function instr(text, numeric) returns int
-  language sql immutable as 'select position($2::text in $1)';
+-- scope_identity(): the id the last insert of this connection gave (its sequence's value)
+create function scope_identity() returns bigint
+  language sql volatile as 'select lastval()';
 
 -- Oracle decode(x, search, result, default)
 create function decode(anyelement, anyelement, anycompatible, anycompatible) returns anycompatible

@@ -146,7 +146,7 @@ insert into t_patrol_data(per_id, eq_id, class_id, patrol_date, record_id) value
 --   9001 张员工 (applicant, bz_member, 一班), 9002 李班长 (bz_approve, manages 一班),
 --   9003 王部长 (bm_approve, manages 生产部 and 一班), 9004 赵总 (ld_approve, 总部).
 -- pagebase.sendinfo_tj mails the next bz/fb/bm/fc approver whose manager_dept_id holds the
--- applicant's department (per_id and dept_id go into its SQL unquoted, so per_ids are numbers).
+-- applicant's department (or whose manager_per_id holds the applicant).
 insert into t_system_department(parent_id, dept_name, sort_id) values (1, '生产部', '2');
 insert into t_system_department(parent_id, dept_name, sort_id)
   select id, '一班', '1' from t_system_department where dept_name = '生产部';

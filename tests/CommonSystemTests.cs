@@ -242,9 +242,12 @@ public class CommonSystemTests
         site.Get("/aspx/sys/password.aspx");
         Assert.DoesNotContain("alert(", Send("nobody" + Uid(""), false));
         Assert.Contains("alert('该用户不存在,请重输!')", Send("nobody" + Uid(""), true));
-        var to = Uid("pw") + "@corp.example";
-        Assert.Contains("alert('发送成功!')", Send("admin", true, to));
-        var mail = Site.Mails().Single(m => m.Contains("To: " + to));
+        // only to the user's own address (per_id@corp.example, as the approval mails)
+        var before = Site.Mails().ToList();
+        Assert.Contains("alert('邮箱与该用户不符,请重输!')", Send("admin", true, Uid("pw") + "@corp.example"));
+        Assert.Equal(before.Count, Site.Mails().Count());
+        Assert.Contains("alert('发送成功!')", Send("admin", true, "admin@corp.example"));
+        var mail = Site.Mails().Except(before).Single(m => m.Contains("To: admin@corp.example"));
         var body = Encoding.UTF8.GetString(Convert.FromBase64String(mail[(mail.IndexOf("\n\n") + 2)..].Trim()));
         Assert.Equal("admin 登录密码：admin", body);
     }
@@ -254,11 +257,17 @@ public class CommonSystemTests
     {
         var site = Site.LoggedIn();
         Assert.Contains("selectper_pwd.aspx?deptid=1\"", site.Get("/aspx/department.aspx?ispwd=1"));
+        var secret = Uid("pw");
+        AddPerson(site, Uid("s"), secret);
         site.Get("/aspx/selectper_pwd.aspx?deptid=1");
-        Assert.Contains("onclk(&#39;gv&#39;,&#39;admin&#39;", site.Html);
-        site.Post(new() { ["hd_id"] = "admin", ["hd_name"] = "管理员", ["hd_pwd"] = "admin", ["tb_pwd"] = "wrong" }, "btnOK");
+        Assert.Contains("onclk(&#39;gv&#39;,&#39;admin&#39;,&#39;管理员&#39;)", site.Html);
+        // the page holds no password, in the rows or in its view state; the page checks the stored one
+        Assert.DoesNotContain(secret, site.Html + Encoding.UTF8.GetString(Convert.FromBase64String(Site.Inputs(site.Html)["__VIEWSTATE"])));
+        site.Post(new() { ["hd_id"] = "admin", ["hd_name"] = "管理员", ["hd_pwd"] = "c4ca4238a0b923820dcc509a6f75849b", ["tb_pwd"] = "1" }, "btnOK");
         Assert.Contains("alert('密码错误,请重输!')", site.Html);
         Assert.DoesNotContain("ret.ID='admin'", site.Html);
+        site.Post(new() { ["hd_id"] = "admin", ["hd_name"] = "管理员", ["tb_pwd"] = "admin" }, "btnOK");
+        Assert.Contains("ret.ID='admin';ret.Name='管理员'", site.Html);
     }
 
     [Fact]

@@ -89,12 +89,16 @@ public class ImportTests
         string pid = "imh" + Sfx;
         var deptId = Site.Sql("insert into t_system_department(parent_id, dept_name) values (0, @d) returning id", ("d", "假期部门" + Sfx));
         Site.Sql("insert into t_system_person(per_id, per_name, dept_id) values (@p, @n, @d)", ("p", pid), ("n", "假期员" + Sfx), ("d", deptId));
+        // the leave type is the 假期类型 of the base data, as on the list and the edit page
+        var hd = Site.Sql("insert into t_system_baseinfo(info_type, info_code, info_name, sort_id) values ('假期类型', @c, @c, '9') returning id", ("c", "婚假" + Sfx));
         var html = Upload(site, "/aspx/jq/imp_person_holiday.aspx", Xlsx("Sheet1", QuotaHead,
-            new[] { pid, "假期员", "2025", "年休假", "10", "2", "", "", "2025-01-01", "2025-12-31" }));
-        Assert.Contains("数据成功上传1条,成功率为100%！", html);
+            new[] { pid, "假期员", "2025", "年休假", "10", "2", "", "", "2025-01-01", "2025-12-31" },
+            new[] { pid, "假期员", "2025", "婚假" + Sfx, "3", "1", "", "", "2025-01-01", "2025-12-31" }));
+        Assert.Contains("数据成功上传2条,成功率为100%！", html);
         Assert.Equal(10m, Site.Sql("select hd_days from t_person_holiday where per_id = @p and nian = '2025' and hd_id = 41", ("p", pid)));
+        Assert.Equal(3m, Site.Sql("select hd_days from t_person_holiday where per_id = @p and nian = '2025' and hd_id = @h", ("p", pid), ("h", hd)));
         site.Get("/aspx/jq/person_holiday.aspx");
-        Assert.Contains("假期员" + Sfx, site.Post(new() { ["hd_dept_id"] = deptId.ToString() }, "bntQuery"));
+        Assert.Contains("婚假" + Sfx, site.Post(new() { ["hd_dept_id"] = deptId.ToString() }, "bntQuery"));
     }
 
     [Fact]

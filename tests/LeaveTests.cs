@@ -64,6 +64,9 @@ public class LeaveTests
         Assert.Contains("保存成功!", Save(s, "03-02 08:00:00", "03-09 17:00:00", 6));
         var id = LastApplication(pid);
         Assert.Equal("1|", State(id));
+        // the draft is the applicant's: another person who opens it can neither save nor submit it
+        Assert.DoesNotContain("name=\"btn_save\"", Site.LoggedIn(NewApplicant(), "pw").Get($"/aspx/jq/holiday_apply_edit.aspx?id={id}"));
+        Assert.Contains("name=\"btn_submit\"", s.Get($"/aspx/jq/holiday_apply_edit.aspx?id={id}"));
         Assert.Contains("提交成功!", s.Post(new(), "btn_submit"));
         Assert.Equal("2|bz_approve", State(id));
         Assert.True(Mailed(pid, "9002"));
@@ -126,9 +129,15 @@ public class LeaveTests
         var s = Site.LoggedIn(pid, "pw");
         Save(s, "06-01 08:00:00", "06-03 17:00:00", 3);
         Assert.Contains("该时间段内已请其它假", Save(s, "06-03 08:00:00", "06-05 17:00:00", 3));
+        Assert.Contains("该时间段内已请其它假", Save(s, "05-30 08:00:00", "06-05 17:00:00", 5));
         Assert.Contains("剩余天数不足", Save(s, "07-01 08:00:00", "07-30 17:00:00", 21));
         Assert.Contains("请假信息超出台账范围", Save(s, "08-01 08:00:00", "08-02 17:00:00", 2, 41));
-        Assert.Equal(1L, Site.Sql("select count(*) from t_holiday_apply where per_id=@p", ("p", pid)));
+        // an application moved onto the dates of another is refused; moved within its own, saved
+        Save(s, "06-10 08:00:00", "06-11 17:00:00", 2);
+        s.Get($"/aspx/jq/holiday_apply_edit.aspx?id={LastApplication(pid)}");
+        Assert.Contains("该时间段内已请其它假", s.Post(new() { ["txt_stime"] = $"{Year}-06-02 08:00:00", ["txt_etime"] = $"{Year}-06-02 17:00:00" }, "btn_save"));
+        Assert.Contains("修改成功!", s.Post(new() { ["txt_stime"] = $"{Year}-06-10 08:00:00", ["txt_etime"] = $"{Year}-06-12 17:00:00" }, "btn_save"));
+        Assert.Equal(2L, Site.Sql("select count(*) from t_holiday_apply where per_id=@p", ("p", pid)));
     }
 
     [Fact]
@@ -158,7 +167,9 @@ public class LeaveTests
             ["hd1"] = pid, ["tb_per_name"] = "员工" + pid, ["tb_year"] = Year.ToString(), ["ddl_hd_type"] = "41",
             ["tb_limit_day"] = "7.5", ["tb_limit_num"] = "2", ["tb_s_date"] = $"{Year}-01-01", ["tb_e_date"] = $"{Year}-12-31",
         }, "btnSave"));
-        var qid = (int)Site.Sql("select id from t_person_holiday where per_id=@p and hd_id=41", ("p", pid));
+        // saved again on the same page, the new row takes the change
+        Assert.Contains("修改成功", s.Post(new() { ["tb_limit_num"] = "3" }, "btnSave"));
+        var qid = (int)Site.Sql("select id from t_person_holiday where per_id=@p and hd_id=41 and hd_times=3", ("p", pid));
         s.Get($"/aspx/jq/person_holiday_edit.aspx?id={qid}");
         Assert.Contains("修改成功", s.Post(new() { ["tb_limit_day"] = "8.5" }, "btnSave"));
 
@@ -182,6 +193,10 @@ public class LeaveTests
         var prefix = row.Groups[1].Success ? row.Groups[1].Value : row.Groups[2].Value;
         Assert.Contains("全部更新成功!", s.Post(new() { [prefix + "$tb_jq_days"] = "22" }, "btn_modify"));
         Assert.Equal(22m, Site.Sql("select jq_days from t_nxj where id=@i", ("i", id)));
+        // a click on a column's header sorts the rows by it
+        var min1 = Regex.Matches(s.Post(new() { ["__EVENTTARGET"] = "gdv", ["__EVENTARGUMENT"] = "Sort$min1" }), @"\$tb_min1""[^>]*value=""([^""]*)""").Select(m => decimal.Parse(m.Groups[1].Value)).ToList();
+        Assert.Contains("▲", s.Html);
+        Assert.Equal(min1.Order(), min1);
 
         // a person who started 250 years before the year falls into the new row; one who started
         // 590 years before, read after them, falls into no row and gets no days

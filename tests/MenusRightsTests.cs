@@ -40,8 +40,16 @@ public class MenusRightsTests
         var admin = Site.LoggedIn();
         Assert.Contains("<frame name=\"system_menu_edit\" src=\"system_menu_edit.aspx\"", admin.Get("/aspx/sys/frm_system_menu.aspx"));
         admin.Get("/aspx/sys/system_menu.aspx");
-        admin.Post(new() { ["tvMenu"] = Node(admin.Html, "tvMenu", "系统管理") }, "btnAdd");
-        var id = int.Parse(Regex.Match(admin.Html, @"parent.frames.system_menu_edit.location='system_menu_edit.aspx\?id=(\d+)'").Groups[1].Value);
+        int Add()
+        {
+            admin.Post(new() { ["tvMenu"] = Node(admin.Html, "tvMenu", "系统管理") }, "btnAdd");
+            return int.Parse(Regex.Match(admin.Html, @"parent.frames.system_menu_edit.location='system_menu_edit.aspx\?id=(\d+)'").Groups[1].Value);
+        }
+        // a second new menu, while the first still has the default name, is a menu of its own
+        var unnamed = Add();
+        var id = Add();
+        Assert.True(id > unnamed);
+        Site.Sql("delete from t_system_menu where id=@i", ("i", unnamed));
         var name = Uid("菜");
         admin.Get($"/aspx/sys/system_menu_edit.aspx?id={id}");
         admin.Post(new() { ["txt_menu_name"] = name, ["txt_url"] = "../aspx/sys/baseinfo.aspx", ["txt_sort_id"] = "99" }, "btnsave");
@@ -100,14 +108,21 @@ public class MenusRightsTests
         site.Get("/aspx/sbtzgl/menu_edit.aspx");
         site.Post(new() { ["tvMenu"] = Node(site.Html, "tvMenu", "系统管理") }, "btn_add");
         Assert.Equal("新菜单", Site.Inputs(site.Html)["txt_menu_name"]);
-        var name = Uid("维");
+        // a second new menu, while the first still has the default name, is the one saved
+        var unnamed = Id("select max(id) from t_system_menu");
+        site.Post(new() { ["tvMenu"] = Node(site.Html, "tvMenu", "系统管理") }, "btn_add");
+        var name = Uid("维") + "<b>";
         site.Post(new() { ["txt_menu_name"] = name, ["txt_url"] = "../aspx/sys/x.aspx", ["txt_sort_id"] = "98" }, "btn_save");
         Assert.Contains("保存成功", site.Html);
         var id = Id("select id from t_system_menu where menu_name=@n and parent_id=1", ("n", name));
+        Assert.True(id > unnamed);
+        Assert.Equal("新菜单", Site.Sql("select menu_name from t_system_menu where id=@i", ("i", unnamed)));
+        Site.Sql("delete from t_system_menu where id=@i", ("i", unnamed));
 
-        // a click on the node posts back at once and shows it
+        // the tree shows the name as text; a click on the node posts back at once and shows it
         site.Get("/aspx/sbtzgl/menu_edit.aspx");
-        site.Post(new() { ["__EVENTTARGET"] = "tvMenu", ["__EVENTARGUMENT"] = Node(site.Html, "tvMenu", name) });
+        Assert.DoesNotContain(name, site.Html);
+        site.Post(new() { ["__EVENTTARGET"] = "tvMenu", ["__EVENTARGUMENT"] = Node(site.Html, "tvMenu", System.Net.WebUtility.HtmlEncode(name)) });
         Assert.Equal("../aspx/sys/x.aspx", Site.Inputs(site.Html)["txt_url"]);
         site.Post(new(), "btnDelete");
         Assert.Contains("删除成功", site.Html);

@@ -55,6 +55,7 @@ public class RolesAndPickersTests
         Assert.Contains("src=\"rolelist.aspx?type=user\"", frames);
         Assert.Contains("name=\"user\" src=\"roleusers.aspx\"", frames);
         Assert.Contains("请从左边列表选择角色", site.Get("/aspx/sys/roleusers.aspx"));
+        Assert.Contains(">审批人&lt;一级&gt;<", site.Get("/aspx/sys/roleusers.aspx?roleid=2&rolename=" + Uri.EscapeDataString("审批人<一级>")));
 
         var tree = site.Get("/aspx/sys/rolelist.aspx?type=user");
         Assert.Contains("href=\"roleusers.aspx?roleid=1&amp;rolename=系统管理员\" target=\"user\"", tree);

@@ -12,7 +12,7 @@ namespace selraria.aspx
         {
             url = Request.QueryString["url"].ToString();
            url =   url.Replace("~", "&");
-           if (title == null || title == "") title = Session["title"].ToString();
+           if (title == null || title == "") title = Convert.ToString(Session["title"]);
         }
 
         override protected void OnInit(EventArgs e)

@@ -10,7 +10,7 @@
   <Columns>
     <asp:BoundField DataField="per_id" HeaderText="工号" SortExpression="per_id" />
     <asp:BoundField DataField="per_name" HeaderText="姓名" SortExpression="per_name" />
-    <asp:BoundField DataField="pwd" HeaderText="密码" />
+    <asp:BoundField HeaderText="密码" />
   </Columns>
 </asp:GridView>
 </asp:Panel>
@@ -22,10 +22,9 @@
 <asp:Button ID="btnCancel" runat="server" Text="取消" OnClientClick="var ret = new Object();ret.ID='';ret.Name='';window.returnValue=ret;window.top.close();return false;" />
 </form>
 <script>
-function onclk(gridId, id, uname, pwd) {
+function onclk(gridId, id, uname) {
     OnRowClick(gridId, 'hd_id', id);
     document.getElementById('hd_name').value = uname;
-    document.getElementById('hd_pwd').value = pwd;
 }
 <%= msg %></script>
 </body>

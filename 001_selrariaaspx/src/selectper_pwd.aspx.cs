@@ -4,6 +4,7 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
+using System.Data.SqlClient;
 
 namespace selraria.aspx
 {
@@ -64,7 +65,7 @@ namespace selraria.aspx
                 this.ShowMessage("没有相关数据!");
                 return;
             }
-            string sql = "select p.id,p.per_id,p.per_name,p.dept_id,p.pwd  from t_system_person p,t_system_department d where p.dept_id=d.id and d.id=" + dept_no;
+            string sql = "select p.id,p.per_id,p.per_name,p.dept_id  from t_system_person p,t_system_department d where p.dept_id=d.id and d.id=" + dept_no;
             
             DataView dv = new DataView();
             try
@@ -125,16 +126,16 @@ namespace selraria.aspx
             {
                 string id = e.Row.Cells[0].Text;
                 string uname = e.Row.Cells[1].Text;
-                string pwd = e.Row.Cells[2].Text;
-                e.Row.Attributes.Add("onclick", "onclk('gv'" + ",'" + id + "','" + uname + "','" + pwd + "')");
+                e.Row.Attributes.Add("onclick", "onclk('gv'" + ",'" + HttpUtility.JavaScriptStringEncode(HttpUtility.HtmlDecode(id)) + "','" + HttpUtility.JavaScriptStringEncode(HttpUtility.HtmlDecode(uname)) + "')");
          
             }
         }
         protected void btnOK_Click(object sender, EventArgs e)
         {
-            string input_pwd = con.md5(tb_pwd.Text,32);
-            string real_pwd = hd_pwd.Value;
+            string input_pwd = tb_pwd.Text;
             string id=hd_id.Value;
+            DataTable dt = con.getdataview("select pwd from t_system_person where per_id=@per_id", "a", new SqlParameter("@per_id", id)).Table;
+            string real_pwd = dt.Rows.Count > 0 ? dt.Rows[0]["pwd"].ToString() : null;
             string uname=hd_name.Value;
             if (real_pwd != input_pwd)
             {

@@ -120,67 +120,75 @@ namespace selraria.aspx.jq
 
             //开始插入数据
             SqlDataReader dr2 = con.getdatareader(sql);
-            while (dr2.Read())
+            try
             {
-                //记录操作的次数，最后结果用
-                sum++;
-                //得到数据
-                if (string.IsNullOrEmpty(dr2["work_time"].ToString()))
+                while (dr2.Read())
                 {
-                    sjm = DateTime.Today.Year.ToString();
-                }
-                else
-                {
-                    sjm = dr2["work_time"].ToString().Substring(0, 4);
-                }
-                temp_per_id = dr2["per_id"].ToString();
-                //计算工龄
-                ngl = int.Parse(nian) - int.Parse(sjm);
-                jq = 0.0;
-                for (int i = 0; i < arynxj.Count; i++)
-                {
-                    if (ngl >= arynxj[i].min1 && ngl < arynxj[i].max1)
+                    //记录操作的次数，最后结果用
+                    sum++;
+                    //得到数据
+                    if (string.IsNullOrEmpty(dr2["work_time"].ToString()))
                     {
-                        jq = arynxj[i].jq_days;
-                        break;
+                        sjm = DateTime.Today.Year.ToString();
                     }
-                }
+                    else
+                    {
+                        sjm = dr2["work_time"].ToString().Substring(0, 4);
+                    }
+                    temp_per_id = dr2["per_id"].ToString();
+                    //计算工龄
+                    ngl = int.Parse(nian) - int.Parse(sjm);
+                    jq = 0.0;
+                    for (int i = 0; i < arynxj.Count; i++)
+                    {
+                        if (ngl >= arynxj[i].min1 && ngl < arynxj[i].max1)
+                        {
+                            jq = arynxj[i].jq_days;
+                            break;
+                        }
+                    }
 
-                //给日期赋值，年休假按自然年计算
-                s_date = nian + "-01-01";
-                e_data = nian + "-12-31";
+                    //给日期赋值，年休假按自然年计算
+                    s_date = nian + "-01-01";
+                    e_data = nian + "-12-31";
 
-                sql = "insert into t_person_holiday(per_id,nian,hd_days,s_date,e_date,hd_id)  values(@per_id,@nian,@hd_days,@s_date,@e_date,@hd_id)";
-                //以关闭方式执行，得到是否成功。失败的记录最后总计数
-                try
-                {
-
+                    sql = "insert into t_person_holiday(per_id,nian,hd_days,s_date,e_date,hd_id)  values(@per_id,@nian,@hd_days,@s_date,@e_date,@hd_id)";
+                    //以关闭方式执行，得到是否成功。失败的记录最后总计数
                     try
                     {
-                        System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand(sql, tempcon);
-                        cmd.Parameters.AddWithValue("@per_id", temp_per_id);
-                        cmd.Parameters.AddWithValue("@nian", nian);
-                        cmd.Parameters.AddWithValue("@hd_days", jq);
-                        cmd.Parameters.AddWithValue("@s_date", s_date);
-                        cmd.Parameters.AddWithValue("@e_date", e_data);
-                        cmd.Parameters.AddWithValue("@hd_id", temp_nxj_id);
-                        tempcon.Open();
-                        cmd.ExecuteNonQuery();
+
+                        try
+                        {
+                            System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand(sql, tempcon);
+                            cmd.Parameters.AddWithValue("@per_id", temp_per_id);
+                            cmd.Parameters.AddWithValue("@nian", nian);
+                            cmd.Parameters.AddWithValue("@hd_days", jq);
+                            cmd.Parameters.AddWithValue("@s_date", s_date);
+                            cmd.Parameters.AddWithValue("@e_date", e_data);
+                            cmd.Parameters.AddWithValue("@hd_id", temp_nxj_id);
+                            tempcon.Open();
+                            cmd.ExecuteNonQuery();
                       
 
+                        }
+                        catch
+                        {
+                            //失败的记录总数加上
+                            suc++;
+
+                        }
                     }
-                    catch
+                    finally
                     {
-                        //失败的记录总数加上
-                        suc++;
-
+                        tempcon.Close();
                     }
-                }
-                finally
-                {
-                    tempcon.Close();
-                }
 
+                }
+            }
+            finally
+            {
+                dr2.Close();
+                con.sqlcon.Close();
             }
             //执行结束
             st = "共计 " + Convert.ToString(sum) + " 条记录," + Convert.ToString(suc) + " 条失败!";

@@ -215,8 +215,8 @@ namespace selraria.aspx.jq
             {
                 date1 = date1 + " 00:00:00";
                 date2 = date2 + " 23:59:59";
-                swhere = swhere + " and h.s_date between to_date('" + date1.Replace("'", "''") + "','yyyy-mm-dd hh24:mi:ss') and " +
-                    " to_date('" + date2.Replace("'", "''") + "','yyyy-mm-dd hh24:mi:ss') ";
+                swhere = swhere + " and h.s_date between convert(datetime,'" + date1.Replace("'", "''") + "') and " +
+                    " convert(datetime,'" + date2.Replace("'", "''") + "') ";
 
             }               
             if (ddl_hd.SelectedValue != "")

@@ -230,8 +230,8 @@ namespace selraria.aspx.jq
                 switch (appd)
                 {
                     case "1":
-                         btn_save.Visible = true;
-                         btn_submit.Visible = true;
+                         btn_save.Visible = userid == hd_perid.Value || userid == hd_creater.Value;
+                         btn_submit.Visible = btn_save.Visible;
                          btn_back.Visible = false;
                          tr_note.Visible = false;
                         break;
@@ -370,9 +370,9 @@ namespace selraria.aspx.jq
             string create_date = tb_create_date.Text;
             string deptid = get_deptid(perid_at);
 
-            sql = "select * from t_holiday_apply where ((convert(datetime,'" + sqlstr(s_date) + @"') between s_date and (case hd_cancel when 0 then e_date else cancel_date end))  or 
-                        (convert(datetime,'" + sqlstr(e_date) + @"') between s_date and (case hd_cancel when 0 then e_date else cancel_date end))) 
-                     and per_id='" + sqlstr(perid_at) + "'";
+            sql = "select * from t_holiday_apply where convert(datetime,'" + sqlstr(s_date) + @"') <= (case hd_cancel when 0 then e_date else cancel_date end) and 
+                        convert(datetime,'" + sqlstr(e_date) + @"') >= s_date 
+                     and per_id='" + sqlstr(perid_at) + "'" + (isnew ? "" : " and id<>'" + sqlstr(id) + "'");
 
             DataTable dt = con.getdatatable(sql, "temp");
             if (isnew)
@@ -385,7 +385,7 @@ namespace selraria.aspx.jq
             }
             else
             {
-                if (dt.Rows.Count > 1)
+                if (dt.Rows.Count > 0)
                 {
                     ShowMessage("起止日期有误，该时间段内已请其它假!");
                     return;
@@ -445,8 +445,7 @@ namespace selraria.aspx.jq
                     + sqlstr(create_date) + "')," + deptid + ",'" + sqlstr(approve_state) + "','" + sqlstr(perid) + "','"+sqlstr(perid_at)+"')";
                try
                 {
-                    con.executesql(sql);
-                    SqlDataReader dr = con.getdatareader("select max(id) id from t_holiday_apply ");
+                    SqlDataReader dr = con.getdatareader(sql + " select scope_identity() id");
                     if (dr.Read())
                     {
                         id = dr["id"].ToString();
@@ -623,6 +622,8 @@ namespace selraria.aspx.jq
                         }
                         catch
                         {
+                            ShowMessage("提交失败!");
+                            return;
                         }
                     }
                     else

@@ -170,7 +170,7 @@ namespace selraria.aspx.jq
                                     case 3://假期名称
                                         hd_name = aa;
                                         int hdid = 0;
-                                        string strc = string.Format("select id from t_holiday_set where hd_name='{0}'", hd_name.Replace("'", "''"));
+                                        string strc = string.Format("select id from t_system_baseinfo where info_type='假期类型' and info_name='{0}'", hd_name.Replace("'", "''"));
                                         DataTable t1 = con.getdatatable(strc, "a");
                                         if (t1.Rows.Count > 0)
                                         {

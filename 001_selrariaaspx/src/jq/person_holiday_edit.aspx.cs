@@ -79,20 +79,26 @@ namespace selraria.aspx.jq
         {
             string sql = "select id,per_id,(select per_name from t_system_person where per_id=t_person_holiday.per_id) per_name,nian,hd_id,hd_days,hd_times,s_date,e_date,memo from t_person_holiday  where id='" + sqlstr(id) + "'";
             SqlDataReader red = con.getdatareader(sql);
-            if (red.Read())
+            try
             {
-                tb_per_name.Text = red["per_name"].ToString();
-                hd1.Value = red["per_id"].ToString();
-                tb_year.Value = red["nian"].ToString();
-                ddl_hd_type.SelectedValue = red["hd_id"].ToString();
-                tb_limit_day.Text = red["hd_days"].ToString();
-                tb_limit_num.Text = red["hd_times"].ToString();
-                tb_s_date.Value = (red["s_date"].ToString() != null && red["s_date"].ToString() != "") ? ((DateTime)red["s_date"]).ToString("yyyy-MM-dd") : "";
-                tb_e_date.Value = (red["e_date"].ToString() != null && red["e_date"].ToString() != "") ? ((DateTime)red["e_date"]).ToString("yyyy-MM-dd") : "";
-                tb_memo.Text = red["memo"].ToString();
+                if (red.Read())
+                {
+                    tb_per_name.Text = red["per_name"].ToString();
+                    hd1.Value = red["per_id"].ToString();
+                    tb_year.Value = red["nian"].ToString();
+                    ddl_hd_type.SelectedValue = red["hd_id"].ToString();
+                    tb_limit_day.Text = red["hd_days"].ToString();
+                    tb_limit_num.Text = red["hd_times"].ToString();
+                    tb_s_date.Value = (red["s_date"].ToString() != null && red["s_date"].ToString() != "") ? ((DateTime)red["s_date"]).ToString("yyyy-MM-dd") : "";
+                    tb_e_date.Value = (red["e_date"].ToString() != null && red["e_date"].ToString() != "") ? ((DateTime)red["e_date"]).ToString("yyyy-MM-dd") : "";
+                    tb_memo.Text = red["memo"].ToString();
+                }
             }
-            red.Close();
-            con.sqlcon.Close();
+            finally
+            {
+                red.Close();
+                con.sqlcon.Close();
+            }
         }
 
         string sql = "";
@@ -145,7 +151,7 @@ namespace selraria.aspx.jq
                                     values('" + sqlstr(per_id) + "','" + sqlstr(nian) + "','" + sqlstr(hd_id) + "','" + sqlstr(hd_day) + "','" + sqlstr(hd_num) + "','" + sqlstr(start_date) + "','" + sqlstr(end_date) + "','" + sqlstr(memo) + "')";
                 try
                 {
-                    con.executesql(sql);
+                    this.id = con.getdatatable(sql + " select scope_identity() id", "a").Rows[0]["id"].ToString();
                     isnew = false;
                     ShowMessage("保存成功！");
                 }

@@ -93,7 +93,7 @@ namespace selraria.aspx.sbtzgl
             {
                 TreeNode pChild = new TreeNode();
 
-                pChild.Text = "<span onmouseover=javascript:title='" + r["menu_name"].ToString() + "'>" + r["menu_name"].ToString() + "</span>";
+                pChild.Text = "<span onmouseover=\"javascript:title='" + HttpUtility.HtmlEncode(HttpUtility.JavaScriptStringEncode(r["menu_name"].ToString())) + "'\">" + HttpUtility.HtmlEncode(r["menu_name"].ToString()) + "</span>";
                 pChild.NodeData = r["ID"].ToString();
                 pChild.ImageUrl = "../../Image/My AOL XP.ico";
                 if (pNode == null)
@@ -112,7 +112,7 @@ namespace selraria.aspx.sbtzgl
             string menu_name = txt_menu_name.Text.Replace("'", "''");
             string url = txt_url.Text.Replace("'", "''");
             string sort_id = txt_sort_id.Text.Replace("'", "''");
-            tn.Text = txt_menu_name.Text;
+            tn.Text = HttpUtility.HtmlEncode(txt_menu_name.Text);
             sql = "update t_system_menu set menu_name='" + menu_name + "',url='" + url + "',sort_id='" + sort_id + "' where id=" + nodeid;
             try
             {
@@ -217,7 +217,7 @@ namespace selraria.aspx.sbtzgl
                     msg = "alert('保存失败!')";
                     return;
                 }
-                sql = "select * from t_system_menu where parent_id=" + nodeid + " and menu_name='新菜单'";
+                sql = "select * from t_system_menu where parent_id=" + nodeid + " and menu_name='新菜单' order by id desc";
                 DataTable dt = con.getdatatable(sql, "a");
               
                 if (dt.Rows.Count > 0)

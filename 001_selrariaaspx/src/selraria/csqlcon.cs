@@ -147,6 +147,7 @@ namespace selraria
 			}
 			catch(Exception err)
 			{
+				sqlcon.Close();
 				throw err;
 			}
 		}
@@ -156,7 +157,15 @@ namespace selraria
 			SqlCommand sqlcom = new SqlCommand(sql,sqlcon);
 			sqlcom.Parameters.AddRange(parms);
 			sqlcon.Open();
-			return sqlcom.ExecuteReader();
+			try
+			{
+				return sqlcom.ExecuteReader();
+			}
+			catch
+			{
+				sqlcon.Close();
+				throw;
+			}
 		}
 
 		public int sql_excutescan(string sql)

@@ -349,10 +349,13 @@ namespace selraria
             if (approve_state == "1")
                 strsql = "select info_code from t_system_baseinfo where id in (select role_id from t_system_role_user where per_id='" + perid + "') and " +
                     "(info_code in ('bz_member','bz_kq','bz_approve','fb_member','fb_kq','fb_approve','bm_member','bm_kq','bm_approve','fc_approve','ld_approve')) order by sort_id desc";
-            DataTable dt = con.getdatatable(strsql, "a");
-            if (dt.Rows.Count > 0)
+            if (strsql != "")
             {
-                role = dt.Rows[0]["info_code"].ToString();
+                DataTable dt = con.getdatatable(strsql, "a");
+                if (dt.Rows.Count > 0)
+                {
+                    role = dt.Rows[0]["info_code"].ToString();
+                }
             }
             if (role_list.IndexOf("bm_slave_approve") >= 0 && approve_state == "1")
             {
@@ -544,7 +547,7 @@ namespace selraria
                 parent_id = dt.Rows[0]["parent_id"].ToString();
             }
             sql = "select u.per_id from t_system_role_user u,t_system_person p,(select id,info_code from t_system_baseinfo where info_type='角色类型') r " +
-                " where u.role_id=r.id and u.per_id=p.per_id and r.info_code='" + nextrole + "' and (INSTR(p.manager_dept_id," + dept_id + ")>0 or INSTR(p.manager_per_id," + perid + ")>0) ";
+                " where u.role_id=r.id and u.per_id=p.per_id and r.info_code='" + nextrole + "' and (charindex('" + dept_id + "',p.manager_dept_id)>0 or charindex('" + perid + "',p.manager_per_id)>0) ";
 
             sql2 = "select u.per_id from t_system_role_user u,t_system_person p,(select id,info_code from t_system_baseinfo where info_type='角色类型') r " +
                 " where u.role_id=r.id and u.per_id=p.per_id and r.info_code='" + nextrole + "'";
@@ -602,7 +605,7 @@ namespace selraria
             }
             catch
             {
-                sda.Close();
+                if (sda != null) sda.Close();
                 con.sqlcon.Close();
             }
             

@@ -80,7 +80,7 @@ namespace selraria.aspx.sys
 			}
 			catch
 			{
-				Response.Write("<script language=javascript>window.alert('旧密码输入错误!');</script>");
+				Response.Write("<script language=javascript>window.alert('密码修改失败!');</script>");
 			}
 
 

@@ -7,13 +7,13 @@
 <form id="Form2" runat="server">
 <asp:Button ID="btn_modify" runat="server" Text="保存修改" OnClick="btn_modify_Click" />
 <uc:Pager ID="Pager1" runat="server" />
-<asp:GridView ID="gdv" runat="server" AutoGenerateColumns="false" AllowPaging="true" OnRowDataBound="gdv_RowDataBound">
+<asp:GridView ID="gdv" runat="server" AutoGenerateColumns="false" AllowPaging="true" AllowSorting="true" OnRowDataBound="gdv_RowDataBound" OnSorting="gdv_Sorting">
   <PagerSettings Visible="false" />
   <Columns>
     <asp:BoundField HeaderText="序号" />
-    <asp:TemplateField HeaderText="工龄从(年)"><ItemTemplate><asp:HiddenField ID="id" runat="server" Value='<%# DataBinder.Eval(Container.DataItem, "id") %>' /><asp:TextBox ID="tb_min1" runat="server" Text='<%# DataBinder.Eval(Container.DataItem, "min1") %>' Columns="5" /></ItemTemplate></asp:TemplateField>
-    <asp:TemplateField HeaderText="工龄至(年)"><ItemTemplate><asp:TextBox ID="tb_max1" runat="server" Text='<%# DataBinder.Eval(Container.DataItem, "max1") %>' Columns="5" /></ItemTemplate></asp:TemplateField>
-    <asp:TemplateField HeaderText="年休假天数"><ItemTemplate><asp:TextBox ID="tb_jq_days" runat="server" Text='<%# DataBinder.Eval(Container.DataItem, "jq_days") %>' Columns="5" /></ItemTemplate></asp:TemplateField>
+    <asp:TemplateField HeaderText="工龄从(年)" SortExpression="min1"><ItemTemplate><asp:HiddenField ID="id" runat="server" Value='<%# DataBinder.Eval(Container.DataItem, "id") %>' /><asp:TextBox ID="tb_min1" runat="server" Text='<%# DataBinder.Eval(Container.DataItem, "min1") %>' Columns="5" /></ItemTemplate></asp:TemplateField>
+    <asp:TemplateField HeaderText="工龄至(年)" SortExpression="max1"><ItemTemplate><asp:TextBox ID="tb_max1" runat="server" Text='<%# DataBinder.Eval(Container.DataItem, "max1") %>' Columns="5" /></ItemTemplate></asp:TemplateField>
+    <asp:TemplateField HeaderText="年休假天数" SortExpression="jq_days"><ItemTemplate><asp:TextBox ID="tb_jq_days" runat="server" Text='<%# DataBinder.Eval(Container.DataItem, "jq_days") %>' Columns="5" /></ItemTemplate></asp:TemplateField>
     <asp:TemplateField HeaderText="备注"><ItemTemplate><asp:TextBox ID="tb_memo" runat="server" Text='<%# DataBinder.Eval(Container.DataItem, "memo") %>' /></ItemTemplate></asp:TemplateField>
   </Columns>
 </asp:GridView>

@@ -26,6 +26,8 @@ namespace selraria.aspx.sys
     
     if(!this.Page.IsPostBack)
     {
+	this.ViewState["SortOrder"] = "id";
+	this.ViewState["OrderDire"] = "ASC";
 	DataGridDataBind();
 	}	
 			
@@ -109,6 +111,7 @@ namespace selraria.aspx.sys
 					return; 
 				}
 
+				dv.Sort=(string)this.ViewState["SortOrder"]+" "+(string)this.ViewState["OrderDire"];
 				Pager1.RecordCount=dv.Count;
 				Pager1.PageSize = int.Parse(rownum);
 				Pager1.CurrentPageIndex = currentPage;

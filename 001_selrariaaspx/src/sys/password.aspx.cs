@@ -64,6 +64,12 @@ namespace selraria.aspx.sys
                 msg = "alert('该用户不存在,请重输!')";
                 return;
             }
+            //只发往该用户本人的邮箱
+            if (tb_email.Text.ToString() != tb_perid.Text.ToString() + "@corp.example")
+            {
+                msg = "alert('邮箱与该用户不符,请重输!')";
+                return;
+            }
             //发信
             try
             {

@@ -157,8 +157,8 @@ namespace selraria.aspx.sys
 				{
 					// Both grids share this one sort order and direction.
 					this.ViewState["SortOrder"] = "id";
-					this.ViewState["OrderDire"] = "desc";
-					lblGroupName.Text=rolename;
+					this.ViewState["OrderDire"] = "Desc";
+					lblGroupName.Text=HttpUtility.HtmlEncode(rolename);
 					BindData1();
 					BindData2();
 

@@ -56,7 +56,7 @@ namespace selraria.aspx.sys
             foreach (DataRow dr in drs)
             {
                 TreeNode itemNode = new TreeNode();
-                itemNode.Text = dr["menu_name"].ToString();
+                itemNode.Text = HttpUtility.HtmlEncode(dr["menu_name"].ToString());
                 itemNode.NodeData = dr["ID"].ToString();
                 if (pNode == null)
                 {
@@ -114,7 +114,7 @@ namespace selraria.aspx.sys
             catch
             { msg = "alert('保存失败!')"; return; }
 
-            sql = "select * from t_system_menu where parent_id=" + tnParentid + " and menu_name='新菜单'";
+            sql = "select * from t_system_menu where parent_id=" + tnParentid + " and menu_name='新菜单' order by id desc";
             DataTable rq = con.getdatatable(sql, "a");
             if (rq.Rows.Count > 0)
                 id = rq.Rows[0]["id"].ToString();

@@ -113,7 +113,7 @@ namespace selraria.frame
 				strChild="";
 				if(ds3.Tables[0].Rows.Count >0)
 				{
-					html+="<table width='164' border='0' cellspacing='0' cellpadding='0'><tr><td width='2'></td><td width='161'><table width='161' border='0' cellspacing='0' cellpadding='0'><tr><td width='161' height='28' background='../Image/titlelift.jpg' onclick=menu("+num+") style='CURSOR:hand'><table width='161' border='0' cellspacing='0' cellpadding='0'><tr><td colspan='2' height='5'></td></tr><tr><td width='25'></td><td width='136' class='Menu_Title'>&nbsp;&nbsp;"+mname+"</td></tr></table></td></tr>";
+					html+="<table width='164' border='0' cellspacing='0' cellpadding='0'><tr><td width='2'></td><td width='161'><table width='161' border='0' cellspacing='0' cellpadding='0'><tr><td width='161' height='28' background='../Image/titlelift.jpg' onclick=menu("+num+") style='CURSOR:hand'><table width='161' border='0' cellspacing='0' cellpadding='0'><tr><td colspan='2' height='5'></td></tr><tr><td width='25'></td><td width='136' class='Menu_Title'>&nbsp;&nbsp;"+HttpUtility.HtmlEncode(mname)+"</td></tr></table></td></tr>";
 
 					strChild="<tr><td height='68' bgcolor='#E0ECFC' id='submenu_"+(num++)+"' style='DISPLAY: none;'><table width='90%' align='center'> ";
 					
@@ -127,11 +127,11 @@ namespace selraria.frame
 						{
 							if(mname=="应用系统")
 							{
-								strChild+="<tr><td height='22'>&nbsp;&nbsp;&nbsp;&nbsp;<img src='../Image/icon.gif' width='8' height='9'>&nbsp;<a href="+menulink+" target='_blank' onclick=ShowSession(\""+mname+","+menu_name+"\") >"+menu_name+"</a></td></tr>";		
+								strChild+="<tr><td height='22'>&nbsp;&nbsp;&nbsp;&nbsp;<img src='../Image/icon.gif' width='8' height='9'>&nbsp;<a href="+menulink+" target='_blank' onclick=ShowSession(\""+HttpUtility.HtmlEncode(HttpUtility.JavaScriptStringEncode(mname+","+menu_name))+"\") >"+HttpUtility.HtmlEncode(menu_name)+"</a></td></tr>";		
 							}
 							else
 							{
-								strChild+="<tr><td height='22'>&nbsp;&nbsp;&nbsp;&nbsp;<img src='../Image/icon.gif' width='8' height='9'>&nbsp;<a href="+menulink+"?menuId="+menuid+" target='main' onclick=ShowSession(\""+mname+","+menu_name+"\") >"+menu_name+"</a></td></tr>";		
+								strChild+="<tr><td height='22'>&nbsp;&nbsp;&nbsp;&nbsp;<img src='../Image/icon.gif' width='8' height='9'>&nbsp;<a href="+menulink+"?menuId="+menuid+" target='main' onclick=ShowSession(\""+HttpUtility.HtmlEncode(HttpUtility.JavaScriptStringEncode(mname+","+menu_name))+"\") >"+HttpUtility.HtmlEncode(menu_name)+"</a></td></tr>";		
 							}															
 						}																
 					}

@@ -87,7 +87,7 @@ namespace selraria.frame
 			foreach (DataRow dr in drs)
 			{
 				Microsoft.Web.UI.WebControls.TreeNode menu=new Microsoft.Web.UI.WebControls.TreeNode();
-				menu.Text =dr["menu_name"].ToString();
+				menu.Text =HttpUtility.HtmlEncode(dr["menu_name"].ToString());
 				id=dr["id"].ToString();
 				menu.NodeData =id;
 				if (pNode==null)
