@@ -43,7 +43,7 @@ public class CommonSystemTests
         site.Get("/aspx/sys/department.aspx");
         site.Post(new() { ["tvDept"] = Site.Node(site.Html, "tvDept", "总部") }, "btnAdd");
         Assert.Contains("showModal('../showModal.aspx?url=sys/department_edit.aspx?action=add~id=1~", site.Html);
-        Assert.Contains("src=\"sys/department_edit.aspx?action=add&id=1", site.Get("/aspx/showModal.aspx?url=sys/department_edit.aspx?action=add~id=1"));
+        Assert.Contains("src=\"sys/department_edit.aspx?action=add&amp;id=1", site.Get("/aspx/showModal.aspx?url=sys/department_edit.aspx?action=add~id=1"));
 
         var name = Uid("部");
         var id = AddDept(site, name);
@@ -55,6 +55,12 @@ public class CommonSystemTests
         site.Post(new() { ["tvDepart"] = Site.Node(site.Html, "tvDepart", name) }, "Button1");
         Assert.Contains($"ret.ID='{id}';ret.Name='{name}'", site.Html);
         Assert.Contains($"selectper.aspx?deptid={id}", site.Get("/aspx/department.aspx"));
+        // a name with an apostrophe is handed back as it is
+        var quoted = Uid("O'Neil");
+        var qid = AddDept(site, quoted);
+        site.Get("/aspx/sys/department_tree.aspx");
+        site.Post(new() { ["tvDepart"] = Site.Node(site.Html, "tvDepart", quoted) }, "Button1");
+        Assert.Contains($"ret.ID='{qid}';ret.Name='{quoted.Replace("'", "\\u0027")}'", site.Html);
     }
 
     [Fact]
@@ -149,6 +155,7 @@ public class CommonSystemTests
     public void PersonPagesSayWhatIsMissingOrTaken()
     {
         var site = Site.LoggedIn();
+        Assert.Contains(">二&lt;部&gt;<", site.Get("/aspx/sys/person.aspx?deptid=1&deptname=" + Uri.EscapeDataString("二<部>")));
         site.Get("/aspx/sys/person.aspx?deptid=1&deptname=x");
         Assert.Contains("alert('请选择一条记录!')", site.Post(new(), "Pager1$btn_modify"));
         Assert.Contains("alert('请选择一条记录!')", site.Post(new(), "Pager1$btn_del"));
@@ -178,7 +185,9 @@ public class CommonSystemTests
         Assert.Contains($"<td>{per}</td><td>名{per}</td>", site.Html);
 
         var user = Staff(site, "pw");
-        Assert.Contains("数据不存在,可能需要重新查询！", Site.LoggedIn(user, "pw").Get("/aspx/ExpExcel.aspx?Tit=x"));
+        var empty = Site.LoggedIn(user, "pw").Get("/aspx/ExpExcel.aspx?Tit=" + Uri.EscapeDataString("表<一>"));
+        Assert.Contains("数据不存在,可能需要重新查询！", empty);
+        Assert.Contains(">表&lt;一&gt;<", empty);
     }
 
     [Fact]
@@ -209,11 +218,18 @@ public class CommonSystemTests
     public void AdminResetsAPasswordInPersonEdit()
     {
         var admin = Site.LoggedIn();
-        var user = Staff(admin, "old");
+        var old = Uid("pw");
+        var user = Staff(admin, old);
         var id = Id("select id from t_system_person where per_id=@u", ("u", user));
+        // the page never shows the stored password; saved with the box left empty, it stays
         admin.Get($"/aspx/sys/person_edit.aspx?id={id}");
         Assert.Contains("type=\"password\" name=\"txtPwd\"", admin.Html);
-        Assert.Contains("type=\"text\" value=\"old\" name=\"txtPwd\"", admin.Post(new(), "btn_pwd"));
+        Assert.DoesNotContain(old, admin.Html);
+        Assert.Contains("保存成功", admin.Post(new() { ["txttel"] = "123" }, "Button1"));
+        Assert.Equal(old, Site.Sql("select pwd from t_system_person where per_id=@u", ("u", user)));
+        admin.Get($"/aspx/sys/person_edit.aspx?id={id}");
+        Assert.Contains("type=\"text\" name=\"txtPwd\"", admin.Post(new(), "btn_pwd"));
+        Assert.DoesNotContain(old, admin.Html);
         Assert.Contains("保存成功", admin.Post(new() { ["txtPwd"] = "reset1" }, "Button1"));
         Assert.EndsWith("/frame/main.html", Site.LoggedIn(user, "reset1").Url);
     }

@@ -74,6 +74,10 @@ public class MenusRightsTests
         var otherSite = Site.LoggedIn(other, "pw");
         Assert.Contains(">修改密码</a>", otherSite.Get("/frame/list.aspx"));
         Assert.DoesNotContain(name, otherSite.Html);
+        // a role without rights gives a tree menu without items
+        var bare = Site.LoggedIn(Person(Role()), "pw");
+        Assert.Contains("id=\"tvmenu\"", bare.Get("/frame/list1.aspx"));
+        Assert.EndsWith("/frame/list1.aspx", bare.Url);
 
         // the rights query lists the role's right for the user and none for the other
         Assert.Contains("src=\"userlist.aspx?FromPage=frm_power_query.aspx\"", admin.Get("/aspx/sys/PowrQuery.aspx"));
@@ -176,7 +180,10 @@ public class MenusRightsTests
         site.Get($"/aspx/sys/fieldinfo_modify.aspx?id=&typeid={type}");
         site.Post(new() { ["tb_info_name"] = "值", ["tb_info_code"] = "c1" }, "bnt_Save");
         Assert.Contains("保存成功", site.Html);
-        var value = Id("select id from t_system_baseinfo where info_type=@t and info_name='值'", ("t", type));
+        // saved again on the same page, the new value takes the change
+        site.Post(new() { ["tb_info_code"] = "c2" }, "bnt_Save");
+        Assert.Contains("保存成功", site.Html);
+        var value = Id("select id from t_system_baseinfo where info_type=@t and info_name='值' and info_code='c2'", ("t", type));
 
         // its name changed in the grid of fieldinfo.aspx
         site.Get($"/aspx/sys/fieldinfo.aspx?typeId={type}");
@@ -211,6 +218,7 @@ public class MenusRightsTests
         Assert.Contains("alert('请输入信息值!')", site.Html);
         Assert.Equal(count, Id("select count(*) from t_system_baseinfo"));
 
+        Assert.Contains(">类&lt;一&gt;<", site.Get("/aspx/sys/fieldinfo.aspx?typeId=" + Uri.EscapeDataString("类<一>")));
         site.Get("/aspx/sys/fieldinfo.aspx?typeId=角色类型");
         site.Post(new() { ["hd"] = "" }, "Pager1$btn_del");
         Assert.Contains("alert('请选择一条记录!')", site.Html);
@@ -255,6 +263,17 @@ public class MenusRightsTests
         Assert.Equal($"{staff}", Roles(agent));
         Assert.Equal("", Site.Sql("select manager_dept_id from t_system_person where per_id=@u", ("u", agent)));
         Assert.Equal(0, Id("select count(*) from t_kq_authorize_agent where per_id=@u", ("u", agent)));
+
+        // an agent without a role of their own is left with none
+        var bare = Uid("m");
+        Site.Sql("insert into t_system_person(per_id,per_name,pwd,dept_id) values(@u,@u,'pw',1)", ("u", bare));
+        site.Get("/aspx/sys/authorize_agent_edit.aspx?id=");
+        site.Post(new() { ["hd_agent"] = bare, ["tb_s_date"] = "2026-02-01", ["tb_e_date"] = "2026-02-28" }, "btn_save");
+        Assert.Equal($"{approver}", Roles(bare));
+        site.Get("/aspx/sys/Authorize_agent.aspx");
+        site.Post(new() { ["tbhSelectID"] = Id("select id from t_kq_authorize_agent where per_id=@u", ("u", bare)).ToString() }, "btn_del");
+        Assert.Equal(0, Id("select count(*) from t_system_role_user where per_id=@u", ("u", bare)));
+        Assert.Equal(0, Id("select count(*) from t_kq_authorize_agent where per_id=@u", ("u", bare)));
     }
 
     [Fact]

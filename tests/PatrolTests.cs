@@ -1,5 +1,6 @@
 using System.Net;
 using System.Text;
+using System.Text.Json;
 using System.Text.RegularExpressions;
 
 namespace selraria.tests;
@@ -41,6 +42,7 @@ public class PatrolTests
         Assert.Contains("alert('保存成功!')", site.Post(new() { ["tbDeptName"] = type }, "btnsave"));
         Assert.Equal(type, Site.Sql("select type_name from t_eq_type where id = @i and parent_id = 81", ("i", tid)));
 
+        Assert.Contains(">泵&lt;阀&gt;<", site.Get($"/aspx/patrol/eq_grid.aspx?typeid={tid}&typename=" + Uri.EscapeDataString("泵<阀>")));
         site.Get($"/aspx/patrol/eq_grid.aspx?typeid={tid}&typename={type}");
         site.Get(Dialog(site.Post(new(), "Pager1$btn_add")));
         html = site.Post(new() { ["tb_eq_id"] = "E" + s, ["tb_eq_name"] = "设备" + s, ["ddl_eq_type"] = tid.ToString() }, "btn_save");
@@ -105,9 +107,10 @@ public class PatrolTests
     public void Route_EquipmentFromPicker_MovedUpAndDown_Removed()
     {
         var site = Site.LoggedIn();
-        var rid = Site.Sql("insert into t_system_baseinfo(info_type, info_name, sort_id) values ('巡检路线', @n, '9') returning id", ("n", "路" + Sfx()));
+        var rid = Site.Sql("insert into t_system_baseinfo(info_type, info_name, info_desc, sort_id) values ('巡检路线', @n, '早''晚', '9') returning id", ("n", "路" + Sfx()));
         var html = site.Get("/aspx/patrol/route_list.aspx");
         Assert.Contains($"route_eq_list.aspx?route_id={rid}&amp;", html);
+        Assert.Contains("title='早\\u0027晚'", html);
 
         html = site.Get("/aspx/select_mul_eq.aspx");
         html = site.Post(new() { [Check(html, "1号水泵")] = "on", [Check(html, "2号风机")] = "on" }, "btn_chk");
@@ -128,6 +131,11 @@ public class PatrolTests
         Assert.Equal("已经是尾行，不能下移!", Alert(html));
         html = site.Post(new() { ["__EVENTTARGET"] = Link(html, "down", 0) });
         Assert.Equal("EQ001,EQ002", RouteOrder(rid));
+        // with a gap in the order numbers (as a delete leaves them) the two rows still change places
+        Site.Sql("update t_route_eq set sort_id = 4 where route_id = @r and eq_id = 'EQ002'", ("r", rid));
+        html = site.Get($"/aspx/patrol/route_eq_list.aspx?route_id={rid}&route_name=r");
+        html = site.Post(new() { ["__EVENTTARGET"] = Link(html, "up", 1) });
+        Assert.Equal("EQ002,EQ001", RouteOrder(rid));
 
         var row = Site.Sql("select id from t_route_eq where route_id = @r and eq_id = 'EQ001'", ("r", rid));
         Assert.Equal("删除成功!", Alert(site.Post(new() { ["tbhSelectID"] = row.ToString() }, "Pager1$btn_del")));
@@ -188,7 +196,9 @@ public class PatrolTests
         Assert.Contains("/aspx/patrol/class_edit.aspx", site.Url);
         var html = site.Post(new() { ["tb_class_name"] = name, ["ddl_on_type"] = "-1", ["tb_on_time"] = "22:00", ["ddl_off_type"] = "0", ["tb_off_time"] = "06:00" }, "btnSave");
         Assert.Equal("保存成功!", Alert(html));
-        var cid = Site.Sql("select id from t_class where class_name = @n and on_type = -1 and on_time = '22:00' and off_time = '06:00'", ("n", name));
+        // saved again on the same page, the new shift takes the change
+        Assert.Equal("修改成功!", Alert(site.Post(new() { ["tb_off_time"] = "06:30" }, "btnSave")));
+        var cid = Site.Sql("select id from t_class where class_name = @n and on_type = -1 and on_time = '22:00' and off_time = '06:30'", ("n", name));
         Assert.NotNull(cid);
 
         html = site.Get("/aspx/patrol/class_grid.aspx");
@@ -221,6 +231,7 @@ public class PatrolTests
     public void Reports_CountThePatrol_ShowItsRecordsAndDetails_AndExport()
     {
         var site = Site.LoggedIn();
+        Site.Sql("update t_patrol_record_mx set memo = '轴承''异响' where memo = '轴承异响'");
         string dept = "部" + Sfx();
         var did = Site.Sql("insert into t_system_department(parent_id, dept_name) values (1, @n) returning id", ("n", dept));
         foreach (var n in new[] { 1, 2 })
@@ -246,7 +257,7 @@ public class PatrolTests
         site.Get("/aspx/tj/patrol_eq.aspx");
         html = site.Post(new(AllDates) { ["ddl_route"] = "71", ["ddl_tj"] = "m.eq_id", ["tb_value"] = "EQ002" }, "btnSearch");
         Assert.Equal("1", Rows(html));
-        Assert.Contains("clk2(&#39;轴承异响&#39;)", html);
+        Assert.Contains("clk2(&#39;轴承\\&#39;异响&#39;)", html);
         Assert.Contains("clk1(&#39;eq002.jpg&#39;)", html);
         html = site.Post(new(AllDates) { ["ddl_route"] = "71", ["tb_value"] = "EQ001" }, "btnSearch");
         var record = WebUtility.HtmlDecode(Regex.Match(html, "href=\"(patrol_record\\.aspx\\?perid=admin[^\"]*eqid=EQ001)\" target=\"detail\"").Groups[1].Value);
@@ -257,7 +268,7 @@ public class PatrolTests
         var mx = Regex.Match(html, "href=\"(patrol_data_mx\\.aspx\\?id=\\d+)\"").Groups[1].Value;
         html = site.Get("/aspx/tj/" + mx);
         Assert.Equal(3, Regex.Matches(html, "<td>EQ00[12]</td>").Count);
-        Assert.Contains("clk2(&#39;轴承异响&#39;)", html);
+        Assert.Contains("clk2(&#39;轴承\\&#39;异响&#39;)", html);
         Assert.Contains("异常", html);
 
         Assert.Contains("tj/patrol_eq.aspx", site.Get("/aspx/frm_patrol_data.aspx"));
@@ -305,8 +316,12 @@ public class PatrolTests
         var answer = await http.PostAsync(Site.Root + "/syrolin/Service1.asmx", soap);
         Assert.Contains("<HelloWorldResult>Hello World</HelloWorldResult>", await answer.Content.ReadAsStringAsync());
 
-        Assert.Contains(">success</string>", Service("uploadfile", ("bytestr", Convert.ToBase64String(Encoding.UTF8.GetBytes("pic" + s))), ("filename", s + ".jpg")));
+        // a name with the device's folder in it keeps to the file's name, in /upfile/
+        Assert.Contains(">success</string>", Service("uploadfile", ("bytestr", Convert.ToBase64String(Encoding.UTF8.GetBytes("pic" + s))), ("filename", "DCIM/" + s + ".jpg")));
         Assert.Equal("pic" + s, await http.GetStringAsync(Site.Root + "/upfile/" + s + ".jpg"));
+        // the answers are JSON, whatever the values hold
+        var json = Regex.Match(Service("getdatatable", ("sql", "select '2\"' as d"), ("strtable", "a")), "<string[^>]*>(.*)</string>", RegexOptions.Singleline).Groups[1].Value;
+        Assert.Equal("2\"", JsonDocument.Parse(json).RootElement[0].GetProperty("d").GetString());
     }
 
     [Fact]
@@ -315,6 +330,6 @@ public class PatrolTests
         string s = Sfx();
         Assert.Contains(">文件上传失败！</string>", Service("uploadfile", ("bytestr", " "), ("filename", s + ".jpg")));
         using var http = new HttpClient();
-        Assert.Contains("系统出现错误", await http.GetStringAsync(Site.Root + "/upfile/" + s + ".jpg"));
+        Assert.Equal(HttpStatusCode.NotFound, (await http.GetAsync(Site.Root + "/upfile/" + s + ".jpg")).StatusCode);
     }
 }

@@ -177,6 +177,11 @@ public class RolesAndPickersTests
         var html = site.Get("/aspx/select_mul_class.aspx");
         var form = new Dictionary<string, string> { [CheckBoxOf(html, "白班")] = "on", [CheckBoxOf(html, "夜班")] = "on" };
         Assert.Contains("ret.ID='61,62';ret.Name='白班,夜班'; window.returnValue =ret;", site.Post(form, "btn_chk"));
+        // a name with an apostrophe is handed back as it is
+        var name = Unique("O'Neil");
+        var id = Site.Sql("insert into t_system_baseinfo(info_type,info_name,sort_id) values('班次',@n,'9') returning id", ("n", name));
+        html = site.Get("/aspx/select_mul_class.aspx");
+        Assert.Contains($"ret.ID='{id}';ret.Name='{name.Replace("'", "\\u0027")}';", site.Post(new() { [CheckBoxOf(html, name)] = "on" }, "btn_chk"));
         site.Get("/aspx/select_mul_class.aspx");
         Assert.Contains("ret.ID='';ret.Name=''; window.returnValue =ret;", site.Post(new(), "btn_reset"));
     }

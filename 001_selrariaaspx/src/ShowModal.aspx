@@ -3,6 +3,6 @@
 <html>
 <head><meta charset="utf-8" /><title><%= title %></title></head>
 <body style="margin:0;overflow:hidden">
-<iframe name="modal_page" src="<%= url %>" style="width:100%;height:100vh;border:0"></iframe>
+<iframe name="modal_page" src="<%= HttpUtility.HtmlAttributeEncode(url) %>" style="width:100%;height:100vh;border:0"></iframe>
 </body>
 </html>

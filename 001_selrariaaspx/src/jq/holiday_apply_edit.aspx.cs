@@ -634,7 +634,7 @@ namespace selraria.aspx.jq
                 }//end if 特殊考勤
             }//end 3 ==
 
-            sql1 = @"begin tran update t_holiday_apply set next_approve_man='" + sqlstr(perid) + "',cur_approve_man='" + sqlstr(userid) + "',all_approve_man=isnull(all_approve_man,'')+','+'" + sqlstr(userid) + "',approve_state='" + sqlstr(approve_state) 
+            sql1 = @"set xact_abort on begin tran update t_holiday_apply set next_approve_man='" + sqlstr(perid) + "',cur_approve_man='" + sqlstr(userid) + "',all_approve_man=isnull(all_approve_man,'')+','+'" + sqlstr(userid) + "',approve_state='" + sqlstr(approve_state) 
             + "',approve_days=" + d_cdays.ToString(CultureInfo.InvariantCulture) + ", approve_end_date='" + create_date + "'  where id='" + sqlstr(id) 
                 + "' insert into t_holiday_approve(apply_id,approve_man,approve_date,note,actions)  values('" + sqlstr(id) + "','" + sqlstr(userid) + "','" + create_date + "','" + sqlstr(note)  
                 + @"',1) if(@@ERROR<>0) begin rollback tran return end commit tran ";
@@ -677,7 +677,7 @@ namespace selraria.aspx.jq
             string create_date = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
             string approve_state = "4";
 
-            sql1 = @"begin tran update t_holiday_apply set next_approve_man='" + sqlstr(perid) + "',cur_approve_man='" + sqlstr(userid) + "',all_approve_man=isnull(all_approve_man,'')+','+'" + sqlstr(userid)  + "',approve_state='" + approve_state
+            sql1 = @"set xact_abort on begin tran update t_holiday_apply set next_approve_man='" + sqlstr(perid) + "',cur_approve_man='" + sqlstr(userid) + "',all_approve_man=isnull(all_approve_man,'')+','+'" + sqlstr(userid)  + "',approve_state='" + approve_state
            + "',approve_end_date='" + create_date + "'  where id='" + sqlstr(id) + "' insert into t_holiday_approve(apply_id,approve_man,approve_date,note,actions)  values('" + sqlstr(id) + "','" + sqlstr(userid) + "','" + create_date + "','" + sqlstr(note)
                 + @"',2) if(@@ERROR<>0) begin rollback tran return end commit tran ";
             try

@@ -25,8 +25,8 @@ namespace selraria.aspx
 
 			if( !IsPostBack )
 			{
-				lblTit.Text = Request.Params["Tit"];
-				lb_title.Text = Request.Params["title"];
+				lblTit.Text = HttpUtility.HtmlEncode(Request.Params["Tit"]);
+				lb_title.Text = HttpUtility.HtmlEncode(Request.Params["title"]);
 
 				try
 				{

@@ -90,6 +90,8 @@ namespace selraria.aspx
         protected void btn_chk_Click(object sender, EventArgs e)
         {
             TreeNodeCollection tnc = tvDept.CheckedNodes;
+            classid = "";
+            classname = "";
             foreach (TreeNode n in tnc)
             {
                 classid = classid + "," + n.Value;
@@ -100,7 +102,7 @@ namespace selraria.aspx
                 classid = classid.Substring(1);
                 classname = classname.Substring(1);
             }
-            msg = "var ret = new Object();ret.ID='" + classid + "';ret.Name='" + classname + "'; window.returnValue =ret;window.top.close();";
+            msg = "var ret = new Object();ret.ID='" + classid + "';ret.Name='" + HttpUtility.JavaScriptStringEncode(classname) + "'; window.returnValue =ret;window.top.close();";
         }
 
         #region Web 窗体设计器生成的代码

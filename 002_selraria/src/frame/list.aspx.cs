@@ -98,10 +98,10 @@ namespace selraria.frame
 			{
 				menuId = menuId + ds2.Tables[0].Rows[i]["menu_id"].ToString()+",";
 			}			
-			if(ds2.Tables[0].Rows.Count > 0)
+			if(menuId.Length > 0)
 				menuId = menuId.Substring(0, menuId.LastIndexOf(',')) ;				
 			else
-				menuId = menuId.Substring(0, menuId.LastIndexOf(',')) ;				
+				menuId = "0" ;
 			
 			for(int j=0;j<ds.Tables[0].Rows.Count;j++)
 			{

@@ -25,7 +25,7 @@ namespace selraria.modules
 					strTitle = Request.QueryString["sTitle"];
 					strDetail = Request.QueryString["sDetail"];					
 					
-					lblLocation.Text = strTitle != null ? " " + strTitle + (strDetail != null ? "->" + strDetail : string.Empty) : string.Empty;
+					lblLocation.Text = HttpUtility.HtmlEncode(strTitle != null ? " " + strTitle + (strDetail != null ? "->" + strDetail : string.Empty) : string.Empty);
 				}
 			}
 		}

@@ -115,9 +115,9 @@ namespace selraria.syrolin
                 {
                     jsonBuilder.Append("\"");
                     jsonBuilder.Append(dt.Columns[j].ColumnName);
-                    jsonBuilder.Append("\":\"");
-                    jsonBuilder.Append( dt.Rows[i][j].ToString());
-                    jsonBuilder.Append("\",");
+                    jsonBuilder.Append("\":");
+                    jsonBuilder.Append(new System.Web.Script.Serialization.JavaScriptSerializer().Serialize(dt.Rows[i][j].ToString()));
+                    jsonBuilder.Append(",");
                 }
                 if (dt.Columns.Count > 0)
                 {
@@ -151,7 +151,7 @@ namespace selraria.syrolin
             string ret = "";
             try
             {
-                bool f = StringToFile(bytestr, Server.MapPath("../upfile/") + filename);
+                bool f = StringToFile(bytestr, Server.MapPath("../upfile/") + Path.GetFileName(filename.Replace('\\', '/')));
 
             }
             catch (Exception ee)

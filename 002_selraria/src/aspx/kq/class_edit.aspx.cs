@@ -134,7 +134,7 @@ namespace selraria.aspx.kq
                 sql = "insert into t_class(class_name,on_time,off_time,on_type,off_type) values('" + tClassName + "','" + tOnTime + "','" + tOffTime + "'," + tOnType + "," + tOffType + ")";
                 try
                 {
-                    con.executesql(sql);
+                    id = con.getdatatable(sql + " select scope_identity() id", "a").Rows[0]["id"].ToString();
                     this.ShowMessage("保存成功!");
                     isnew = false;
                 }

@@ -141,18 +141,24 @@ namespace selraria.aspx.patrol
 			if (!isnum(id)) return;
 			sql="select * from t_eqbaseinfo where id="+id;
 			System.Data.SqlClient.SqlDataReader dr=con.getdatareader(sql);
-			if (dr.Read())
+			try
 			{
-				tb_eq_id.Text=dr["eq_id"].ToString();
-				tb_eq_name.Text=dr["eq_name"].ToString();
-				tb_eq_desc.Text=dr["eq_desc"].ToString();
-				tb_card_id.Text=dr["card_id"].ToString();
-				tb_card_no.Text=dr["card_no"].ToString();
-				ddl_eq_type.SelectedValue=dr["eq_type"].ToString();
-				ddl_card_state.SelectedValue=dr["card_state"].ToString();
+				if (dr.Read())
+				{
+					tb_eq_id.Text=dr["eq_id"].ToString();
+					tb_eq_name.Text=dr["eq_name"].ToString();
+					tb_eq_desc.Text=dr["eq_desc"].ToString();
+					tb_card_id.Text=dr["card_id"].ToString();
+					tb_card_no.Text=dr["card_no"].ToString();
+					ddl_eq_type.SelectedValue=dr["eq_type"].ToString();
+					ddl_card_state.SelectedValue=dr["card_state"].ToString();
+				}
 			}
-			dr.Close();
-			con.sqlcon.Close();
+			finally
+			{
+				dr.Close();
+				con.sqlcon.Close();
+			}
 		}
 		protected void btn_save_Click(object sender, System.EventArgs e)
 		{
@@ -195,8 +201,7 @@ namespace selraria.aspx.patrol
 					" values('"+t1+"','"+t2+"','"+t5+"','"+t7+"','"+t6+"','"+t3+"','"+t4+"') ";
 				try
 				{
-					con.executesql(strsql);
-					System.Data.SqlClient.SqlDataReader dr2=con.getdatareader("select max(id) id from t_eqbaseinfo ");
+					System.Data.SqlClient.SqlDataReader dr2=con.getdatareader(strsql+" select scope_identity() id");
 					if (dr2.Read())
 					{
 						id=dr2["id"].ToString();

@@ -76,7 +76,7 @@ namespace selraria.aspx.patrol
                     hd_typeid.Value = typeid;
                     hd_typename.Value = typename;
                 }
-                lblShowMsg.Text = typename;
+                lblShowMsg.Text = HttpUtility.HtmlEncode(typename);
                 
                 this.tj = Request.Params["tj"];
                 txtvalue = Request.Params["value"];
@@ -97,7 +97,7 @@ namespace selraria.aspx.patrol
             if (Pager1.msg == "add")
             {
                 string id = "";
-                this.url = "../showModal.aspx?url=patrol/eq_edit.aspx?id=" + id+"~typeid="+typeid+"~typename="+typename;
+                this.url = "../showModal.aspx?url=patrol/eq_edit.aspx?id=" + id+"~typeid="+typeid+"~typename="+HttpUtility.JavaScriptStringEncode(typename);
             }
             else if (Pager1.msg == "del")
             {

@@ -135,6 +135,7 @@ namespace selraria.aspx.patrol
 				string id=tvDept.GetNodeFromIndex(tvDept.SelectedNodeIndex).NodeData;
 				try 
 				{
+					sid="";
 					allid(id);
 					if(sid=="")
 					{
@@ -157,6 +158,11 @@ namespace selraria.aspx.patrol
 
 		protected void btnModify_Click(object sender, System.EventArgs e)
 		{
+			if(tvDept.SelectedNodeIndex==string.Empty)
+			{
+				msg="alert('请选择一个类别!')";
+				return;
+			}
 			string id=tvDept.GetNodeFromIndex(tvDept.SelectedNodeIndex).NodeData;
             url = "../showModal.aspx?url=patrol/eq_type_edit.aspx?action=modi~id=" + id + "~title=类别信息";
 		}

@@ -203,7 +203,7 @@ namespace selraria.aspx.patrol
 						}
 					}
 				}
-				sql="begin tran"+sql+"  if(@@ERROR<>0) begin rollback tran return end commit tran ";
+				sql="set xact_abort on begin tran"+sql+"  if(@@ERROR<>0) begin rollback tran return end commit tran ";
 				try
 				{
 					con.executesql(sql);

@@ -307,8 +307,7 @@ namespace selraria.aspx.patrol
                     if (index - 1 >= 0)
                     {
                         up_key = gdv.DataKeys[index - 1].Value.ToString();
-                        sql = "begin tran update t_route_eq set sort_id=sort_id-1 where id=" + key +
-                            " update t_route_eq set sort_id=sort_id+1 where id=" + up_key + " if(@@ERROR<>0) begin rollback transaction return end commit tran ";
+                        sql = "update t_route_eq set sort_id=(select sum(sort_id) from t_route_eq where id in (" + key + "," + up_key + "))-sort_id where id in (" + key + "," + up_key + ")";
                         try
                         {
                             con.executesql(sql);
@@ -329,8 +328,7 @@ namespace selraria.aspx.patrol
                     if (index + 1 < gdv.Rows.Count)
                     {
                         down_key = gdv.DataKeys[index + 1].Value.ToString();
-                        sql = "begin tran update t_route_eq set sort_id=sort_id+1 where id=" + key +
-                            " update t_route_eq set sort_id=sort_id-1 where id=" + down_key + " if(@@ERROR<>0) begin rollback transaction return end commit tran ";
+                        sql = "update t_route_eq set sort_id=(select sum(sort_id) from t_route_eq where id in (" + key + "," + down_key + "))-sort_id where id in (" + key + "," + down_key + ")";
                         try
                         {
                             con.executesql(sql);

@@ -75,7 +75,7 @@ namespace selraria.aspx.patrol
 				tdesc=r["info_desc"].ToString();
 				tid=r["id"].ToString();
 				node2=new TreeNode();
-				node2.Text="<span onmouseover=javascript:title='"+tdesc+"'>"+tname+"</span>";
+				node2.Text="<span onmouseover=\"javascript:title='"+HttpUtility.HtmlEncode(HttpUtility.JavaScriptStringEncode(tdesc))+"'\">"+HttpUtility.HtmlEncode(tname)+"</span>";
 				node2.NodeData=tname;
 				if (pNode==null)
 				{

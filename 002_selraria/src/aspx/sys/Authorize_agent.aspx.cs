@@ -243,7 +243,8 @@ namespace selraria.aspx.sys
                 string sql2 = "begin ";
                 for (int i = 0; i < srole.Length; i++)
                 {
-                    sql2 = sql2 + "insert into t_system_role_user(role_id,per_id) values(" + srole[i].ToString() + ",'" + perid + "'); ";
+                    if (srole[i].ToString() != "")
+                        sql2 = sql2 + "insert into t_system_role_user(role_id,per_id) values(" + srole[i].ToString() + ",'" + perid + "'); ";
                 }
                 sql2 = sql2 + "update t_system_person set manager_dept_id='" + managerdept + "' where per_id='" + perid + "';";
                 sql2 = sql2 + "commit;end;";

@@ -88,7 +88,7 @@ namespace selraria.aspx.sys
 
 		protected void Button1_Click(object sender, System.EventArgs e)
 		{
-			msg="var ret = new Object();ret.ID='"+deptid+"';ret.Name='"+deptname+"'; window.returnValue =ret;window.top.close();";
+			msg="var ret = new Object();ret.ID='"+deptid+"';ret.Name='"+HttpUtility.JavaScriptStringEncode(deptname)+"'; window.returnValue =ret;window.top.close();";
 		}
 
 		protected void btn_cancel_Click(object sender, System.EventArgs e)

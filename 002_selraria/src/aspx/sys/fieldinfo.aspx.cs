@@ -111,7 +111,7 @@ namespace selraria.aspx.sys
 				if (type_id=="")
 					lblShowMsg.Text ="";
 				else
-					lblShowMsg.Text =type_id;
+					lblShowMsg.Text =HttpUtility.HtmlEncode(type_id);
 
 				this.tj = Request.Params["tj"];
 				this.txtvalue = Request.Params["value"];
@@ -262,10 +262,10 @@ namespace selraria.aspx.sys
 			{
 				GridViewRow grv = (GridViewRow)this.gdv.Rows[i];
 				string str_id=((HiddenField)grv.Cells[0].FindControl("id")).Value.Replace("'", ""); 
-				string str_sort=((TextBox)grv.Cells[0].FindControl("tb_sort_id")).Text.Replace("'", "");
-				string str_code=((TextBox)grv.Cells[0].FindControl("tb_info_code")).Text.Replace("'", "");
-				string str_desc=((TextBox)grv.Cells[0].FindControl("tb_info_desc")).Text.Replace("'", "");
-				string str_name=((TextBox)grv.Cells[0].FindControl("tb_info_name")).Text.Replace("'", "");
+				string str_sort=((TextBox)grv.Cells[0].FindControl("tb_sort_id")).Text.Replace("'", "''");
+				string str_code=((TextBox)grv.Cells[0].FindControl("tb_info_code")).Text.Replace("'", "''");
+				string str_desc=((TextBox)grv.Cells[0].FindControl("tb_info_desc")).Text.Replace("'", "''");
+				string str_name=((TextBox)grv.Cells[0].FindControl("tb_info_name")).Text.Replace("'", "''");
 
 				String sql = "update t_system_baseinfo set sort_id='"+str_sort+"',info_code='"+str_code+"',info_desc='"+
 					str_desc+"',info_name='"+str_name+"' where id='"+str_id+"'";

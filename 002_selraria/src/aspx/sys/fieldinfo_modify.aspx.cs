@@ -146,7 +146,7 @@ namespace selraria.aspx.sys
                     + info_type.Replace("'", "''") + "','" + info_name.Replace("'", "''") + "','" + info_desc.Replace("'", "''") + "','" + sort_id.Replace("'", "''") + "','" + info_code.Replace("'", "''") + "')";
                 try
                 {
-                    con.executesql(sql);
+                    id = con.getdatatable(sql + " select scope_identity() id", "a").Rows[0]["id"].ToString();
                     ShowMessage("保存成功!");
                     isnew = false;
                 }

@@ -128,7 +128,7 @@ namespace selraria.aspx.sys
                     hd_deptname.Value = deptname;
 
                 }
-                lblShowMsg.Text = deptname;
+                lblShowMsg.Text = HttpUtility.HtmlEncode(deptname);
                 this.tj = Request.Params["tj"];
                 this.txtvalue = Request.Params["value"];
                 if (txtvalue != "" && txtvalue != null)
@@ -148,7 +148,7 @@ namespace selraria.aspx.sys
             if (Pager1.msg == "add")
             {
                 string id = "";
-                this.url = "../showModal.aspx?url=sys/person_edit.aspx?id=" + id + "~deptname=" + deptname + "~deptid=" + deptid;
+                this.url = "../showModal.aspx?url=sys/person_edit.aspx?id=" + id + "~deptname=" + HttpUtility.JavaScriptStringEncode(deptname) + "~deptid=" + deptid;
             }
 
             else if (Pager1.msg == "del")

@@ -146,7 +146,6 @@ namespace selraria.aspx.sys
                 txtUserid.Enabled = false;
                 txtUserid.Text = sqlrd["per_id"].ToString();
                 txtUserName.Text = sqlrd["per_name"].ToString();
-                txtPwd.Attributes.Add("value", sqlrd["pwd"].ToString());
                 ddl_dept.SelectedValue = sqlrd["dept_id"].ToString();
                 txtduty.Text = sqlrd["duty"].ToString();
                 txttel.Text = sqlrd["tel"].ToString();
@@ -218,7 +217,7 @@ namespace selraria.aspx.sys
             }
             else//修改
             {
-                sql = "Update t_system_person set per_name='" + txtUserName.Text.Replace("'", "''") + "',pwd='" + txtPwd.Text.Trim().Replace("'", "''") + "',dept_id='" + ddl_dept.SelectedValue.Replace("'", "''") + "',tel='" + txttel.Text.Replace("'", "''") + "',duty='" + txtduty.Text.Replace("'", "''") + "' where id=" + int.Parse(id);
+                sql = "Update t_system_person set per_name='" + txtUserName.Text.Replace("'", "''") + "'" + (txtPwd.Text.Trim() == "" ? "" : ",pwd='" + txtPwd.Text.Trim().Replace("'", "''") + "'") + ",dept_id='" + ddl_dept.SelectedValue.Replace("'", "''") + "',tel='" + txttel.Text.Replace("'", "''") + "',duty='" + txtduty.Text.Replace("'", "''") + "' where id=" + int.Parse(id);
               
                 try
                 {

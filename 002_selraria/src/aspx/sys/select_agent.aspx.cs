@@ -108,7 +108,7 @@ namespace selraria.aspx.sys
             if (!Page.IsPostBack)
             {
                 ViewState["SortOrder"] = "id";
-                ViewState["OrderDire"] = "desc";
+                ViewState["OrderDire"] = "Desc";
 
 
                 curdeptid = per.Deptid;

@@ -156,7 +156,7 @@ namespace selraria.aspx.sys_html
 
             DataView dv = tb1.DefaultView;
             Context.Cache.Insert(per.Userid, dv, null, DateTime.Now.AddMinutes(20), TimeSpan.Zero);
-            int iTotalRecords = Convert.ToInt16(tb.Rows.Count);
+            int iTotalRecords = Convert.ToInt32(tb.Rows.Count);
             string str = Datatable2Json1(tb1, iTotalRecords);
             return str;
         }

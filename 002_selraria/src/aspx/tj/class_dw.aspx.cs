@@ -83,7 +83,7 @@ namespace selraria.aspx.tj
         {
             string sdate = txtsdate.Value ;
             string edate = txtedate.Value + " 23:59:59";
-            if (sdate != "" && edate != "")
+            if (sdate != "" && txtedate.Value != "")
             {
                 swhere = swhere + " and r.patrol_date between '" + sdate.Replace("'", "''") + "' and  '" + edate.Replace("'", "''") + "' ";
             }

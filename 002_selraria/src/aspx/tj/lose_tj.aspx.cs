@@ -89,7 +89,7 @@ namespace selraria.aspx.tj
         {
             string date1 = txtsdate.Value;
             string date2 = txtedate.Value + " 23:59:59";
-            if (date1 != "" && date2 != "")
+            if (date1 != "" && txtedate.Value != "")
             {
                 //开始时间和结束时间认为按巡检时间进行检索
                 swhere += " and patrol_date between '" + date1.Replace("'", "''") + "' and  '" + date2.Replace("'", "''") + "' ";

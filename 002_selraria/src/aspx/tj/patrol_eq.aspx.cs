@@ -214,6 +214,7 @@ namespace selraria.aspx.tj
                 string pic_name = drv["pic_name"].ToString();
                
                 e.Row.Cells[11].Attributes.Add("onclick", "clk1('"+pic_name+"')");
+                memo = memo.Replace("\\", "\\\\").Replace("'", "\\'");
                 memo = memo.Replace("\n", "\\n");
                 memo = memo.Replace("\r", "\\r ");
                 e.Row.Cells[12].Attributes.Add("onclick", "clk2('"+memo+"')");
