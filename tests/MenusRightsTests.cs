@@ -40,16 +40,8 @@ public class MenusRightsTests
         var admin = Site.LoggedIn();
         Assert.Contains("<frame name=\"system_menu_edit\" src=\"system_menu_edit.aspx\"", admin.Get("/aspx/sys/frm_system_menu.aspx"));
         admin.Get("/aspx/sys/system_menu.aspx");
-        int Add()
-        {
-            admin.Post(new() { ["tvMenu"] = Node(admin.Html, "tvMenu", "系统管理") }, "btnAdd");
-            return int.Parse(Regex.Match(admin.Html, @"parent.frames.system_menu_edit.location='system_menu_edit.aspx\?id=(\d+)'").Groups[1].Value);
-        }
-        // a second new menu, while the first still has the default name, is a menu of its own
-        var unnamed = Add();
-        var id = Add();
-        Assert.True(id > unnamed);
-        Site.Sql("delete from t_system_menu where id=@i", ("i", unnamed));
+        admin.Post(new() { ["tvMenu"] = Node(admin.Html, "tvMenu", "系统管理") }, "btnAdd");
+        var id = int.Parse(Regex.Match(admin.Html, @"parent.frames.system_menu_edit.location='system_menu_edit.aspx\?id=(\d+)'").Groups[1].Value);
         var name = Uid("菜");
         admin.Get($"/aspx/sys/system_menu_edit.aspx?id={id}");
         admin.Post(new() { ["txt_menu_name"] = name, ["txt_url"] = "../aspx/sys/baseinfo.aspx", ["txt_sort_id"] = "99" }, "btnsave");

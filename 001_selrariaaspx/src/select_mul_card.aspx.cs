@@ -82,8 +82,8 @@ namespace selraria.aspx
                 s_date = s_date + " 00:00:00";
                 e_date = e_date + " 23:59:59";
 
-                tj = tj + " and log_date between to_date('" + SqlText(s_date) + "','yyyy-mm-dd hh24:mi:ss') and " +
-                    " to_date('" + SqlText(e_date) + "','yyyy-mm-dd hh24:mi:ss') ";
+                tj = tj + " and log_date between convert(datetime,'" + SqlText(s_date) + "') and " +
+                    " convert(datetime,'" + SqlText(e_date) + "') ";
             }
             
 			string strsql="select r.id,r.per_id,p.per_name,r.log_date,r.eq_desc from t_kq_log r,t_system_person p "+

@@ -275,7 +275,7 @@ namespace selraria.aspx.jq
             catch
             { ShowMessage("数据输入错误...!"); return; }
 
-            sql = "update t_holiday_apply set cancel_date=to_date('"+cancel_date+"','yyyy-mm-dd hh24:mi:ss'),real_days="+real_days+",hd_cancel=1  where id="+id;
+            sql = "update t_holiday_apply set cancel_date=convert(datetime,'"+cancel_date+"'),real_days="+real_days+",hd_cancel=1  where id="+id;
             try
             {
                 con.executesql(sql);
