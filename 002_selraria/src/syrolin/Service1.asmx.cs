@@ -107,6 +107,7 @@ namespace selraria.syrolin
         public string DataTable2Json2(DataTable dt)
         {
             StringBuilder jsonBuilder = new StringBuilder();
+            System.Web.Script.Serialization.JavaScriptSerializer json = new System.Web.Script.Serialization.JavaScriptSerializer();
             jsonBuilder.Append("[");
             for (int i = 0; i < dt.Rows.Count; i++)
             {
@@ -116,7 +117,7 @@ namespace selraria.syrolin
                     jsonBuilder.Append("\"");
                     jsonBuilder.Append(dt.Columns[j].ColumnName);
                     jsonBuilder.Append("\":");
-                    jsonBuilder.Append(new System.Web.Script.Serialization.JavaScriptSerializer().Serialize(dt.Rows[i][j].ToString()));
+                    jsonBuilder.Append(json.Serialize(dt.Rows[i][j].ToString()));
                     jsonBuilder.Append(",");
                 }
                 if (dt.Columns.Count > 0)
