@@ -148,11 +148,10 @@ namespace selraria.syrolin
                 return "文件上传失败！";
             }
             
-            string msg = "";
             string ret = "";
             try
             {
-                bool f = StringToFile(bytestr, Server.MapPath("../upfile/") + Path.GetFileName(filename.Replace('\\', '/')));
+                StringToFile(bytestr, Server.MapPath("../upfile/") + Path.GetFileName(filename.Replace('\\', '/')));
 
             }
             catch (Exception ee)

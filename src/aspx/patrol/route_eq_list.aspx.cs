@@ -356,9 +356,9 @@ namespace selraria.aspx.patrol
             if (e.Row.RowType == DataControlRowType.DataRow)
             {
                 LinkButton lbtn_up = (LinkButton)e.Row.FindControl("lbtn_up");
-                lbtn_up.CommandArgument = ((GridViewRow)e.Row).RowIndex.ToString();
+                lbtn_up.CommandArgument = e.Row.RowIndex.ToString();
                 LinkButton lbtn_down = (LinkButton)e.Row.FindControl("lbtn_down");
-                lbtn_down.CommandArgument = ((GridViewRow)e.Row).RowIndex.ToString();
+                lbtn_down.CommandArgument = e.Row.RowIndex.ToString();
                 
             }
 
@@ -372,11 +372,11 @@ namespace selraria.aspx.patrol
               
                 return;
             }
-            string[] asc = selectids.Split(',');
-            for(int i=0;i<asc.Length;i++ )
+            string[] eqids = selectids.Split(',');
+            for(int i=0;i<eqids.Length;i++ )
             {
                 sql = " declare @seq int  set @seq=(select isnull(max(sort_id),0)+1 from t_route_eq where route_id=" + routeid + ")" +
-                    "  insert into t_route_eq(eq_id,route_id,sort_id) values('" + asc[i].Replace("'", "''") + "'," + routeid + ",@seq)";
+                    "  insert into t_route_eq(eq_id,route_id,sort_id) values('" + eqids[i].Replace("'", "''") + "'," + routeid + ",@seq)";
 
                 try
                 {

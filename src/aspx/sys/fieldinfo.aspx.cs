@@ -260,7 +260,7 @@ namespace selraria.aspx.sys
 			string rstr="";
 			for (int i = 0; i < this.gdv.Rows.Count; i++)
 			{
-				GridViewRow grv = (GridViewRow)this.gdv.Rows[i];
+				GridViewRow grv = this.gdv.Rows[i];
 				string str_id=((HiddenField)grv.Cells[0].FindControl("id")).Value.Replace("'", ""); 
 				string str_sort=((TextBox)grv.Cells[0].FindControl("tb_sort_id")).Text.Replace("'", "''");
 				string str_code=((TextBox)grv.Cells[0].FindControl("tb_info_code")).Text.Replace("'", "''");

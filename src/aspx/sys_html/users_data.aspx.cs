@@ -156,9 +156,8 @@ namespace selraria.aspx.sys_html
 
             DataView dv = tb1.DefaultView;
             Context.Cache.Insert(per.Userid, dv, null, DateTime.Now.AddMinutes(20), TimeSpan.Zero);
-            int iTotalRecords = Convert.ToInt32(tb.Rows.Count);
-            string str = Datatable2Json1(tb1, iTotalRecords);
-            return str;
+            int iTotalRecords = tb.Rows.Count;
+            return Datatable2Json1(tb1, iTotalRecords);
         }
 
         private string Datatable2Json1(DataTable data, int total)
@@ -175,15 +174,15 @@ namespace selraria.aspx.sys_html
             for(int i=0;i<data.Rows.Count; i++) 
             { 
                 DataRow dataRow=data.Rows[i]; 
-                Hashtable dataTable=new Hashtable(); 
+                Hashtable record=new Hashtable(); 
                 for(int j=0;j<data.Columns.Count; j++) 
                 { 
                     object v=dataRow[j]; 
                     if(v.GetType()==typeof(DBNull)) v=null; 
-                     dataTable[data.Columns[j].ColumnName] = v;
+                     record[data.Columns[j].ColumnName] = v;
                     
                 } 
-                list.Add(dataTable); 
+                list.Add(record); 
             } 
             return list; 
         }
