@@ -651,12 +651,12 @@ namespace selraria.frame
 				string thisvalue = gv_jb.DataKeys[e.Row.RowIndex].Value.ToString();
 				DataRowView dr = ( DataRowView ) e.Row.DataItem;
 				// The value is compared as text, so a numeric 2 from the database matches "2".
-				string approve_state = ( string ) dr["approve_state"].ToString();
-				string rolename = ( string ) dr["cur_approve_role"].ToString();
+				string approve_state = dr["approve_state"].ToString();
+				string role_code = dr["cur_approve_role"].ToString();
 				// getrolename turns the stored role code into the label shown in the status cell.
-				string cur_approve_role = getrolename( rolename );
+				string role_name = getrolename( role_code );
 				if( approve_state == "2" )
-					e.Row.Cells[3].Text = cur_approve_role + "待审批";
+					e.Row.Cells[3].Text = role_name + "待审批";
 				string url = "jq/overtime_apply_edit.aspx";
 				// A double-click opens the overtime edit page for this row's id. A single click
 				// records the id in hd1.
@@ -673,11 +673,11 @@ namespace selraria.frame
 				// The id comes from DataKeys, which needs DataKeyNames set to "id" in rest_bind.
 				string thisvalue = gv_rest.DataKeys[e.Row.RowIndex].Value.ToString();
 				DataRowView dr = ( DataRowView ) e.Row.DataItem;
-				string approve_state = ( string ) dr["approve_state"].ToString();
-				string rolename = ( string ) dr["cur_approve_role"].ToString();
-				string cur_approve_role = getrolename( rolename );
+				string approve_state = dr["approve_state"].ToString();
+				string role_code = dr["cur_approve_role"].ToString();
+				string role_name = getrolename( role_code );
 				if( approve_state == "2" )
-					e.Row.Cells[3].Text = cur_approve_role + "待审批";
+					e.Row.Cells[3].Text = role_name + "待审批";
 				string url = "jq/rest_apply_edit.aspx";
 				// A double-click opens the time-off edit page. A single click records the id in
 				// hd2.
@@ -694,11 +694,11 @@ namespace selraria.frame
 				// The id comes from DataKeys, which needs DataKeyNames set to "id" in qj_bind.
 				string thisvalue = gv_qj.DataKeys[e.Row.RowIndex].Value.ToString();
 				DataRowView dr = ( DataRowView ) e.Row.DataItem;
-				string approve_state = ( string ) dr["approve_state"].ToString();
-				string rolename = ( string ) dr["cur_approve_role"].ToString();
-				string cur_approve_role = getrolename( rolename );
+				string approve_state = dr["approve_state"].ToString();
+				string role_code = dr["cur_approve_role"].ToString();
+				string role_name = getrolename( role_code );
 				if( approve_state == "2" )
-					e.Row.Cells[3].Text = cur_approve_role + "待审批";
+					e.Row.Cells[3].Text = role_name + "待审批";
 				string url = "jq/holiday_apply_edit.aspx";
 				// A double-click opens the leave edit page. A single click records the id in hd3.
 				e.Row.Attributes.Add( "ondblclick", "Ondbclk('" + url + "','" + thisvalue + "')" );

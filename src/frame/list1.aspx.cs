@@ -69,18 +69,18 @@ namespace selraria.frame
 
 		private void BuildTree(int intFather,Microsoft.Web.UI.WebControls.TreeNode pNode)
 		{
-			string str="";
+			string filterstr="";
 			if(intFather==0)
-				str = "parent_id = " + intFather;
+				filterstr = "parent_id = " + intFather;
 			else
-				str = "id in ("+menuId + ") and parent_id = " + intFather;
-			string str1 = "sort_id";
+				filterstr = "id in ("+menuId + ") and parent_id = " + intFather;
+			string sortstr = "sort_id";
 										  
-			string str2="select * from t_system_menu ";
+			string strsql="select * from t_system_menu ";
 
-			DataSet dst = con.getdataset(str2);
+			DataSet dst = con.getdataset(strsql);
 
-			DataRow[] drs=dst.Tables[0].Select(str,str1);
+			DataRow[] drs=dst.Tables[0].Select(filterstr,sortstr);
             
 			String id="";
 			string url="";

@@ -36,21 +36,21 @@ namespace selraria.aspx.patrol
 		/// <param name="pNode">节点的父节点,如果此父节点是树的根，则此参数为空</param>
 		private void BuildTree(int intFather, TreeNode pNode)
 		{
-			string row = "parent_id = " + intFather.ToString();			
-			string r1= "sort_id";
+			string filterstr = "parent_id = " + intFather.ToString();			
+			string sortstr= "sort_id";
 			//根据节点的父节点，查找此父节点下得所有子节点
 			string sql="select * from t_system_department";
 			System.Data.DataSet ds=con.getdataset(sql);
-			System.Data.DataRow[] rows = ds.Tables[0].Select(row,r1);
+			System.Data.DataRow[] rows = ds.Tables[0].Select(filterstr,sortstr);
 			//循环遍历得到的子节点集合
 			
-			foreach(System.Data.DataRow obj in rows)
+			foreach(System.Data.DataRow dr in rows)
 			{
 				//为此节点声称一个新的节点信息
 				TreeNode node = new TreeNode();
 				//设置节点的文本信息
-				node.Text = obj["dept_Name"].ToString();
-				node.NodeData = obj["ID"].ToString();
+				node.Text = dr["dept_Name"].ToString();
+				node.NodeData = dr["ID"].ToString();
 				if (pNode == null)
 				{
 					tvDept.Nodes.Add(node);
@@ -62,10 +62,10 @@ namespace selraria.aspx.patrol
 					node.Expanded = false;
 				}
 				//设置节点的URL地址
-				node.NavigateUrl = "plan_grid.aspx?deptid="+obj["ID"].ToString()+"&deptname="+obj["dept_Name"].ToString();
+				node.NavigateUrl = "plan_grid.aspx?deptid="+dr["ID"].ToString()+"&deptname="+dr["dept_Name"].ToString();
 
 				//递归创建当前节点得子节点
-				BuildTree(int.Parse(obj["ID"].ToString()), node);
+				BuildTree(int.Parse(dr["ID"].ToString()), node);
 			}
 		}
 		#endregion
@@ -103,9 +103,9 @@ namespace selraria.aspx.patrol
 
 		private void allid(string id)
 		{
-			string a="select * from t_system_department where parent_id='"+sqlstr(id)+"'";
+			string strsql="select * from t_system_department where parent_id='"+sqlstr(id)+"'";
 			
-			System.Data.DataSet ds=con.getdataset(a);
+			System.Data.DataSet ds=con.getdataset(strsql);
 			for(int i=0;i<ds.Tables[0].Rows.Count;i++)
 			{
 				string a_id=ds.Tables[0].Rows[i]["id"].ToString();

@@ -163,27 +163,27 @@ namespace selraria.aspx.patrol
 		protected void btn_save_Click(object sender, System.EventArgs e)
 		{
 			string strsql="";
-			string t1=tb_eq_id.Text.Replace("'","''");
-			if (t1=="" || t1==null)
+			string eq_id=tb_eq_id.Text.Replace("'","''");
+			if (eq_id=="" || eq_id==null)
 			{
 				ShowMessage("设备编号不能为空!");
 				return;
 			}
-			string t2=tb_eq_name.Text.Replace("'","''");
-			if (t2=="" || t2==null)
+			string eq_name=tb_eq_name.Text.Replace("'","''");
+			if (eq_name=="" || eq_name==null)
 			{
 				ShowMessage("设备名称不能为空!");
 				return;
 			}
-			string t3=ddl_eq_type.SelectedValue.Replace("'","''");
-			string t4=tb_eq_desc.Text.Replace("'","''");
-			string t5=tb_card_id.Text.Replace("'","''");
-			string t6=ddl_card_state.SelectedValue.Replace("'","''");
-			string t7=tb_card_no.Text.Replace("'","''");
+			string eq_type=ddl_eq_type.SelectedValue.Replace("'","''");
+			string eq_desc=tb_eq_desc.Text.Replace("'","''");
+			string card_id=tb_card_id.Text.Replace("'","''");
+			string card_state=ddl_card_state.SelectedValue.Replace("'","''");
+			string card_no=tb_card_no.Text.Replace("'","''");
 
 			if (isnew)
 			{
-				System.Data.SqlClient.SqlDataReader dr=con.getdatareader("select eq_id from t_eqbaseinfo where eq_id='"+t1+"'");
+				System.Data.SqlClient.SqlDataReader dr=con.getdatareader("select eq_id from t_eqbaseinfo where eq_id='"+eq_id+"'");
 				if(dr.Read())
 				{
 					ShowMessage("设备编码已存在!");
@@ -198,7 +198,7 @@ namespace selraria.aspx.patrol
 				}
 
 				strsql="insert into t_eqbaseinfo(eq_id,eq_name,card_id,card_no,card_state,eq_type,eq_desc) "+
-					" values('"+t1+"','"+t2+"','"+t5+"','"+t7+"','"+t6+"','"+t3+"','"+t4+"') ";
+					" values('"+eq_id+"','"+eq_name+"','"+card_id+"','"+card_no+"','"+card_state+"','"+eq_type+"','"+eq_desc+"') ";
 				try
 				{
 					System.Data.SqlClient.SqlDataReader dr2=con.getdatareader(strsql+" select scope_identity() id");
@@ -223,8 +223,8 @@ namespace selraria.aspx.patrol
 					ShowMessage("更新失败!");
 					return;
 				}
-				strsql="update t_eqbaseinfo set eq_id='"+t1+"',eq_name='"+t2+"',card_id='"+t5+"',card_no='"+t7+"',card_state='"+t6+"',"+
-					"eq_type='"+t3+"',eq_desc='"+t4+"' where id="+id;
+				strsql="update t_eqbaseinfo set eq_id='"+eq_id+"',eq_name='"+eq_name+"',card_id='"+card_id+"',card_no='"+card_no+"',card_state='"+card_state+"',"+
+					"eq_type='"+eq_type+"',eq_desc='"+eq_desc+"' where id="+id;
 				try
 				{
 					con.executesql(strsql);

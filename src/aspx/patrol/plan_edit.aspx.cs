@@ -179,8 +179,8 @@ namespace selraria.aspx.patrol
 
 		protected void btn_save_Click(object sender, System.EventArgs e)
 		{
-			string t1=tb_times.Text;
-			if (t1=="") t1="0";
+			string times=tb_times.Text;
+			if (times=="") times="0";
 			if (isnew)
 			{
 				string[] farr=hd_dept.Value.Split(',');
@@ -193,13 +193,13 @@ namespace selraria.aspx.patrol
 					{
 						for(int n=0;n<rarr.Length;n++)
 						{
-							if (!isnum(farr[i]) || !isnum(carr[m]) || !isnum(rarr[n]) || !isnum(t1))
+							if (!isnum(farr[i]) || !isnum(carr[m]) || !isnum(rarr[n]) || !isnum(times))
 							{
 								ShowMessage("保存失败...!");
 								return;
 							}
 							sql=sql+" insert into t_plan(dept_id,class_id,route_id,times) values("+farr[i].ToString()+","+carr[m].ToString()+","+
-								rarr[n]+","+t1+") ";
+								rarr[n]+","+times+") ";
 						}
 					}
 				}
@@ -221,12 +221,12 @@ namespace selraria.aspx.patrol
 			}
 			else// 更新
 			{
-				if (!isnum(t1) || !isnum(id))
+				if (!isnum(times) || !isnum(id))
 				{
 					ShowMessage("更新失败...!");
 					return;
 				}
-				sql="update t_plan set times="+t1+" where id="+id;
+				sql="update t_plan set times="+times+" where id="+id;
 				try
 				{
 					con.executesql(sql);

@@ -121,7 +121,7 @@ namespace selraria.aspx.sys
 
         protected void BindData1()
         {
-            string where = "";
+            string strsql = "";
             tj = ddl_tj.SelectedValue;
             txtvalue = tb_value.Text;
             
@@ -131,17 +131,17 @@ namespace selraria.aspx.sys
                 swhere = " and " + tj + " like '%" + txtvalue.Replace("'", "''") + "%'";
             if (rolelist.IndexOf("system") > 0)
             {
-                where = "select a.id,a.per_id,p.per_name,d.dept_name,a.s_date,a.e_date,(select per_name from t_system_person where per_id=a.authorized_id) authorized_name  from t_system_person p,t_system_department d,t_kq_authorize_agent a where p.dept_id=d.id and p.per_id=a.per_id " + swhere;
+                strsql = "select a.id,a.per_id,p.per_name,d.dept_name,a.s_date,a.e_date,(select per_name from t_system_person where per_id=a.authorized_id) authorized_name  from t_system_person p,t_system_department d,t_kq_authorize_agent a where p.dept_id=d.id and p.per_id=a.per_id " + swhere;
             }
             else
             {
-                where = "select a.id,a.per_id,p.per_name,d.dept_name,a.s_date,a.e_date,(select per_name from t_system_person where per_id=a.authorized_id) authorized_name  from t_system_person p,t_system_department d,t_kq_authorize_agent a where p.dept_id=d.id and p.per_id=a.per_id and (a.creater='" + per.Userid + "' or a.authorized_id='" + per.Userid + "') " + swhere;
+                strsql = "select a.id,a.per_id,p.per_name,d.dept_name,a.s_date,a.e_date,(select per_name from t_system_person where per_id=a.authorized_id) authorized_name  from t_system_person p,t_system_department d,t_kq_authorize_agent a where p.dept_id=d.id and p.per_id=a.per_id and (a.creater='" + per.Userid + "' or a.authorized_id='" + per.Userid + "') " + swhere;
 
             }
             
             DataView dv = new DataView();
             try{
-                 dv = con.getdataview(where, "a");
+                 dv = con.getdataview(strsql, "a");
             }
             catch
             {

@@ -96,11 +96,11 @@ namespace selraria.aspx.sys
         {
             get
             {
-                object num = ViewState["deptid"];
-                if (num == null)
+                object deptid = ViewState["deptid"];
+                if (deptid == null)
                     return string.Empty;
                 else
-                    return (string)num;
+                    return (string)deptid;
             }
             set
             {

@@ -140,10 +140,10 @@ namespace selraria.aspx.sys
 		
 		private void BindGroup(string userid)
 		{
-			string envLoginName="select * from t_system_baseinfo where id in (select role_id from t_system_role_user where per_id=@per_id)";
+			string strSql="select * from t_system_baseinfo where id in (select role_id from t_system_role_user where per_id=@per_id)";
 
 			DataView dv=new DataView();
-			dv=con.getdataview(envLoginName,"a",new SqlParameter("@per_id",userid));
+			dv=con.getdataview(strSql,"a",new SqlParameter("@per_id",userid));
 			Pager1.RecordCount=dv.Count;
 			Pager1.SetPageGrid(dgGroup);
 			dgGroup.DataSource=dv;

@@ -100,11 +100,11 @@ namespace selraria.aspx.tj
 		}
 		private void DataGridDataBind()
 		{
-			string a1=txtsdate.Value.Replace("'","''");
-			string a2=txtedate.Value.Replace("'","''")+" 23:59:59";
-			if (a1!="" && a2!="")
+			string sdate=txtsdate.Value.Replace("'","''");
+			string edate=txtedate.Value.Replace("'","''")+" 23:59:59";
+			if (sdate!="" && edate!="")
 			{
-				swhere=swhere+" and patrol_date between '"+a1+"' and  '"+a2+"' ";
+				swhere=swhere+" and patrol_date between '"+sdate+"' and  '"+edate+"' ";
 			}
 			if (ddl_class.SelectedValue!="" && isnum(ddl_class.SelectedValue))
 			{
