@@ -116,7 +116,7 @@ namespace selraria.aspx.jq
             string temp_per_id = "";
 
             int sum = 0;
-            int suc = 0;
+            int fail_num = 0;
 
             //开始插入数据
             SqlDataReader dr2 = con.getdatareader(sql);
@@ -174,7 +174,7 @@ namespace selraria.aspx.jq
                         catch
                         {
                             //失败的记录总数加上
-                            suc++;
+                            fail_num++;
 
                         }
                     }
@@ -191,7 +191,7 @@ namespace selraria.aspx.jq
                 con.sqlcon.Close();
             }
             //执行结束
-            st = "共计 " + Convert.ToString(sum) + " 条记录," + Convert.ToString(suc) + " 条失败!";
+            st = "共计 " + Convert.ToString(sum) + " 条记录," + Convert.ToString(fail_num) + " 条失败!";
             sb.Append("{\"type\":\"success\",\"msg\":\"" + st + "\"}");
             return sb.ToString();
            

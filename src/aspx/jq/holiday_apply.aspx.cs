@@ -278,23 +278,23 @@ namespace selraria.aspx.jq
                     approve_state,cur_approve_man " +
                     " from t_holiday_apply h,t_system_person p,t_system_department d where h.per_id=p.per_id and h.dept_id=d.id and ("+swhere0+") " + swhere;
 
-             DataView ds = new DataView();
+             DataView dv = new DataView();
             try
             {
-                ds = con.getdataview(sql, "a");
+                dv = con.getdataview(sql, "a");
             }
             catch
             {
                 ShowMessage("没有相关数据!");
                 return;
             }
-            string filter = ViewState["SortOrder"] + " " + ViewState["OrderDire"];
-            ds.Sort = filter;
-            Pager1.RecordCount = ds.Count;
+            string order = ViewState["SortOrder"] + " " + ViewState["OrderDire"];
+            dv.Sort = order;
+            Pager1.RecordCount = dv.Count;
             Pager1.PageSize = Int32.Parse(rownum);
             Pager1.CurrentPageIndex = currentPage;
             Pager1.SetPageGridView(gdv);
-            gdv.DataSource = ds;
+            gdv.DataSource = dv;
             gdv.DataKeyNames = new string[] { "id" };
             gdv.DataBind();
         }
@@ -303,8 +303,8 @@ namespace selraria.aspx.jq
         {
             if (e.Row.RowType == DataControlRowType.DataRow)
             {
-                int z = e.Row.RowIndex + 1 + (Pager1.CurrentPageIndex - 1) * Pager1.PageSize;
-                e.Row.Cells[0].Text = z.ToString();
+                int rowIndex = e.Row.RowIndex + 1 + (Pager1.CurrentPageIndex - 1) * Pager1.PageSize;
+                e.Row.Cells[0].Text = rowIndex.ToString();
                 string id = gdv.DataKeys[e.Row.RowIndex].Value.ToString();
                 e.Row.Attributes.Add("onclick", "OnRowClick('gdv','hd','" + id + "')");
                 e.Row.Attributes.Add("ondblclick", "Ondbclk('" + "jq/holiday_apply_edit.aspx" + "','" + id + "')");

@@ -105,9 +105,9 @@ namespace selraria.aspx.jq
 
                 rolelist = get_role_list();//获取当前用户的角色
 
-                string flag = Page.Request.QueryString["id"];
+                string query_id = Page.Request.QueryString["id"];
                
-                if (flag == "" || flag == null)
+                if (query_id == "" || query_id == null)
                 {
                   
                     id = "";
@@ -137,7 +137,7 @@ namespace selraria.aspx.jq
                   
                     btn_submit.Enabled = true;
                     btn_back.Enabled = true;
-                    id = flag;
+                    id = query_id;
                     show(id);
                     showFlow(id);
                 }//end if 
@@ -583,7 +583,7 @@ namespace selraria.aspx.jq
             if (approve_state == "3")
             {//最终审批
                 double days = 0, pubdays = 0;
-                int pubtimes = 0, ipubdays = 0;
+                int pubtimes = 0, left_times = 0;
                 
                  sql = "select count(id) c from t_person_holiday where hd_id=" + hd_id;
                 DataTable dtpublic = con.getdatatable(sql, "b");
@@ -599,7 +599,7 @@ namespace selraria.aspx.jq
                         days = Convert.ToDouble(dt.Rows[0]["left_days"].ToString());
                         pubdays = Convert.ToDouble(dt.Rows[0]["hd_days"].ToString());
                         pubtimes = Convert.ToInt32(dt.Rows[0]["hd_times"].ToString());
-                        ipubdays = Convert.ToInt32(dt.Rows[0]["left_times"]);
+                        left_times = Convert.ToInt32(dt.Rows[0]["left_times"]);
 
                         if (pubdays >0 && Convert.ToDouble(cdays) > Convert.ToDouble(dt.Rows[0]["left_days"]))
                         {
@@ -608,7 +608,7 @@ namespace selraria.aspx.jq
                         }
 
                         //***检查次数
-                        if (pubtimes >0 && ipubdays <= 0)
+                        if (pubtimes >0 && left_times <= 0)
                         {
                             ShowMessage("超过允许次数!");
                             return;

@@ -119,7 +119,7 @@ namespace selraria.aspx.jq
 
                     SqlCommand Cmd = null;
                     int cols = myDataSet.Tables[0].Columns.Count;
-                    string aa = "";
+                    string cell_value = "";
                     bool flg = true;
                     try
                     {
@@ -131,11 +131,11 @@ namespace selraria.aspx.jq
                             strSql = "insert into t_person_holiday(per_id,nian,hd_id,hd_days,hd_times,use_days,use_times,s_date,e_date) values(";
                             for (int k = 0; k < cols; k++)
                             {
-                                aa = myDataSet.Tables[0].Rows[j].ItemArray[k].ToString().Trim();
+                                cell_value = myDataSet.Tables[0].Rows[j].ItemArray[k].ToString().Trim();
                                 switch (k)
                                 {
                                     case 0://员工编号
-                                        string per_id = aa.Replace("'", "''");
+                                        string per_id = cell_value.Replace("'", "''");
                                         string strsql = string.Format("select * from t_system_person where per_id='{0}'", per_id);
                                         DataTable per_id_table = con.getdatatable(strsql, "a");
                                         if (per_id_table.Rows.Count == 0)
@@ -152,11 +152,11 @@ namespace selraria.aspx.jq
                                         break;
 
                                     case 2://年份
-                                        int aaa;
+                                        int year;
                                         try
                                         {
-                                            aaa = int.Parse(aa);
-                                            strSql = strSql + "," + aa + "";
+                                            year = int.Parse(cell_value);
+                                            strSql = strSql + "," + cell_value + "";
                                         }
                                         catch
                                         {
@@ -168,7 +168,7 @@ namespace selraria.aspx.jq
                                         break;
 
                                     case 3://假期名称
-                                        hd_name = aa;
+                                        hd_name = cell_value;
                                         int hdid = 0;
                                         string strc = string.Format("select id from t_system_baseinfo where info_type='假期类型' and info_name='{0}'", hd_name.Replace("'", "''"));
                                         DataTable t1 = con.getdatatable(strc, "a");
@@ -184,9 +184,9 @@ namespace selraria.aspx.jq
 
                                         break;
                                     case 4://天数
-                                        if (isnumber(aa))
+                                        if (isnumber(cell_value))
                                         {
-                                            strSql = strSql + "," + aa + "";
+                                            strSql = strSql + "," + cell_value + "";
                                         }
                                         else
                                         {
@@ -194,9 +194,9 @@ namespace selraria.aspx.jq
                                         }
                                         break;
                                     case 5://次数
-                                        if (isnumber(aa))
+                                        if (isnumber(cell_value))
                                         {
-                                            strSql = strSql + "," + aa + "";
+                                            strSql = strSql + "," + cell_value + "";
                                         }
                                         else
                                         {
@@ -204,13 +204,13 @@ namespace selraria.aspx.jq
                                         }
                                         break;
                                     case 6://已使用天数
-                                        if (aa == "")
+                                        if (cell_value == "")
                                         {
                                             strSql = strSql + "," + 0 + "";
                                         }
-                                        else if (isnumber(aa))
+                                        else if (isnumber(cell_value))
                                         {
-                                            strSql = strSql + "," + aa + "";
+                                            strSql = strSql + "," + cell_value + "";
                                         }
                                         else
                                         {
@@ -219,13 +219,13 @@ namespace selraria.aspx.jq
 
                                         break;
                                     case 7://已使用次数
-                                        if (aa == "")
+                                        if (cell_value == "")
                                         {
                                             strSql = strSql + "," + 0 + "";
                                         }
-                                        else if (isnumber(aa))
+                                        else if (isnumber(cell_value))
                                         {
-                                            strSql = strSql + "," + aa + "";
+                                            strSql = strSql + "," + cell_value + "";
                                         }
                                         else
                                         {
@@ -234,11 +234,11 @@ namespace selraria.aspx.jq
                                         break;
                                     case 8://起始日期
 
-                                        DateTime a1;
+                                        DateTime start_date;
                                         try
                                         {
-                                            a1 = Convert.ToDateTime(aa);
-                                            strSql = strSql + ",'" + aa + "'";
+                                            start_date = Convert.ToDateTime(cell_value);
+                                            strSql = strSql + ",'" + cell_value + "'";
                                         }
                                         catch
                                         {
@@ -247,11 +247,11 @@ namespace selraria.aspx.jq
                                         break;
 
                                     case 9://结束日期
-                                        DateTime a2;
+                                        DateTime end_date;
                                         try
                                         {
-                                            a2 = Convert.ToDateTime(aa);
-                                            strSql = strSql + ",'" + aa + "'";
+                                            end_date = Convert.ToDateTime(cell_value);
+                                            strSql = strSql + ",'" + cell_value + "'";
                                         }
                                         catch
                                         {

@@ -224,7 +224,7 @@ namespace selraria.aspx.jq
 
 		protected void gdv_Sorting(object sender, System.Web.UI.WebControls.GridViewSortEventArgs e)
 		{
-			string sByName=((System.Web.UI.WebControls.GridViewSortEventArgs)e).SortExpression;
+			string sByName=e.SortExpression;
 			if(((string)ViewState["SortOrder"])==sByName)
 			{
 				if(((string)ViewState["OrderDire"])=="DESC")
@@ -234,7 +234,7 @@ namespace selraria.aspx.jq
 			}
 			else
 			{
-				ViewState["SortOrder"]=((System.Web.UI.WebControls.GridViewSortEventArgs)e).SortExpression;
+				ViewState["SortOrder"]=e.SortExpression;
 			}
 
 			DataGridDataBind();
@@ -299,16 +299,16 @@ namespace selraria.aspx.jq
 				string per_holidayid=((HiddenField)grow.Cells[0].FindControl("hdid")).Value.Replace("'","");//取得员工的假期Id
 				string nian=((TextBox)grow.Cells[0].FindControl("tb_year")).Text.Replace("'","");
 				string day=((TextBox)grow.Cells[0].FindControl("tb_days")).Text.Replace("'","");
-				string num=((TextBox)grow.Cells[0].FindControl("tb_times")).Text.Replace("'","");
+				string times=((TextBox)grow.Cells[0].FindControl("tb_times")).Text.Replace("'","");
 				string hd_id=((DropDownList)grow.Cells[0].FindControl("ddl_hd")).SelectedValue;
 				string sdate=((TextBox)grow.Cells[0].FindControl("tb_sdate")).Text.Replace("'","");
 				string edate=((TextBox)grow.Cells[0].FindControl("tb_edate")).Text.Replace("'","");
 				string memo=((TextBox)grow.Cells[0].FindControl("tb_memo")).Text.Replace("'","");
 
-				updatestr="update t_person_holiday set nian='"+nian+"',hd_days="+day+",hd_times="+num+",hd_id="+hd_id+",s_date='"+sdate+"',e_date='"+edate+"',"+
+				updatestr="update t_person_holiday set nian='"+nian+"',hd_days="+day+",hd_times="+times+",hd_id="+hd_id+",s_date='"+sdate+"',e_date='"+edate+"',"+
 					" memo='"+memo+"'  where id="+per_holidayid;
 				allnum+=1;
-				if(!isnumber(day)||!isnumber(num)||!isnumber(per_holidayid))
+				if(!isnumber(day)||!isnumber(times)||!isnumber(per_holidayid))
 				{
 					flagnum+=1;
 					flagnum_str=flagnum_str+","+allnum.ToString();
