@@ -170,24 +170,24 @@ namespace selraria
 
 		public int sql_excutescan(string sql)
 		{
-			int obj=0;
+			int result=0;
 			try
 			{
 				SqlCommand sqlcom=new SqlCommand(sql,sqlcon);
 				sqlcon.Open();
 				// A null result converts to 0.
-				obj=Convert.ToInt32(sqlcom.ExecuteScalar());
+				result=Convert.ToInt32(sqlcom.ExecuteScalar());
 			}
 			catch(Exception)
 			{
 				// Any failure also yields 1, so a failed query looks the same as a scalar of 1.
-				obj=1;
+				result=1;
 			}
 			finally
 			{
 				sqlcon.Close();
 			}
-			return obj;
+			return result;
 		}
 
 		public string md5(string str,Int32 code)

@@ -36,11 +36,11 @@ namespace selraria.aspx.sys
         {
             get
             {
-                object deptid1 = ViewState["deptid"];
-                if (deptid1 == null)
+                object o = ViewState["deptid"];
+                if (o == null)
                     return string.Empty;
                 else
-                    return (string)deptid1;
+                    return (string)o;
             }
             set
             {

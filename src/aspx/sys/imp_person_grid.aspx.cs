@@ -81,7 +81,7 @@ namespace selraria.aspx.sys
 				{
 					string sinsert="";//插入语句
 
-					SqlConnection sqlcon=new SqlConnection(((System.Collections.Specialized.NameValueCollection)ConfigurationSettings.AppSettings)["SqlConn"]);
+					SqlConnection sqlcon=new SqlConnection(ConfigurationSettings.AppSettings["SqlConn"]);
 					sqlcon.Open();
 					SqlCommand command=null;
 					int Intcol=thisds.Tables[0].Columns.Count;//得到Excel文件的列数
@@ -91,7 +91,7 @@ namespace selraria.aspx.sys
 						int t=0;//记录导入条数
 						int u=0;//记录导入失败的条数
 						string u1 = "";
-						string ds1 = "";//记录导入失败的行 
+						string per_id = "";//记录工号 
 						for(int i=0;i<thisds.Tables[0].Rows.Count;i++)
 						{			
 							 sinsert="insert into t_system_person(per_id,per_name,sex,dept_id,duty,work_time,pwd) values(";
@@ -103,7 +103,7 @@ namespace selraria.aspx.sys
 								if(j==0)
 								{
 									sinsert+="'"+str+"'";
-									ds1=str;//记录工号 
+									per_id=str;//记录工号 
 								}else if(j==3)//部门一定要存在，如果部门不存在，则新增
 								{
 									int ddeptid=0;
@@ -137,7 +137,7 @@ namespace selraria.aspx.sys
 							}
 
 							sinsert+=")";
-							sinsert=sinsert+" insert into t_system_role_user(role_id,per_id) values('3','"+ds1+"') ";//角色为人员
+							sinsert=sinsert+" insert into t_system_role_user(role_id,per_id) values('3','"+per_id+"') ";//角色为人员
 
 							t+=1;
 							try

@@ -149,7 +149,7 @@ namespace selraria.aspx.sys
 
 		protected void btn_modify_Click(object sender, EventArgs e)
 		{
-			int index1=0;
+			int row_no=0;
 			int num_error=0;
 			string num_error_str="";
 			string _reslut="";
@@ -166,7 +166,7 @@ namespace selraria.aspx.sys
 
 				string sql1="update t_nxj set min1=@min1,max1=@max1,jq_days=@jq_days,memo=@memo where id=@id";
 				// 1-based position on the current page, reported back when that row fails.
-				index1=index1+1;
+				row_no=row_no+1;
 				
 				
 				try
@@ -178,7 +178,7 @@ namespace selraria.aspx.sys
 				{
 					num_error=num_error+1;
 					// For example, rows 2 and 4 failing out of 5 gives ",2,4" and reports 3 saved.
-					num_error_str=num_error_str+","+index1.ToString();
+					num_error_str=num_error_str+","+row_no.ToString();
 				}
 			}
 
@@ -188,7 +188,7 @@ namespace selraria.aspx.sys
 			}
 			else
 			{
-				_reslut="保存成功"+(index1-num_error).ToString()+"条,有"+num_error.ToString()+"条失败！分别在第"+num_error_str+"行,请修改后再保存！";
+				_reslut="保存成功"+(row_no-num_error).ToString()+"条,有"+num_error.ToString()+"条失败！分别在第"+num_error_str+"行,请修改后再保存！";
 			}		
 			ShowMessage(_reslut);
 			gdv.EditIndex=-1;

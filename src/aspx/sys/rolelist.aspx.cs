@@ -52,18 +52,18 @@ namespace selraria.aspx.sys
 		//显示角色列表树
 		private void BuildTree(string name,TreeNode pNode)
 		{
-			TreeNode t=new TreeNode();
+			TreeNode root_node=new TreeNode();
 
-			t.Text=name;
-			t.NodeData=name;
+			root_node.Text=name;
+			root_node.NodeData=name;
 
 			//是否是最上层节点
 			if(pNode==null)
-				tvMenu.Nodes.Add(t);
+				tvMenu.Nodes.Add(root_node);
 			else
-				pNode.Nodes.Add(t);
+				pNode.Nodes.Add(root_node);
 
-			t.Expanded=true;
+			root_node.Expanded=true;
 
 			string sql="select id,info_name,info_desc from t_system_baseinfo where info_type='角色类型' order by sort_id";
 			DataSet ds=con.getdataset(sql);
@@ -71,36 +71,36 @@ namespace selraria.aspx.sys
 			DataRow[] rows=ds.Tables[0].Select();
 			foreach(DataRow dr in rows)
 			{
-				string str=dr["info_name"].ToString();
-				string str2=dr["info_desc"].ToString();
+				string role_name=dr["info_name"].ToString();
+				string role_desc=dr["info_desc"].ToString();
 				string id_str=dr["id"].ToString();
 				
 
-				TreeNode tt=new TreeNode();
-				tt.Text="<span onmouseover=javascript:title='"+str2+"'>"+str+"</span>";
-				tt.NodeData=str;//节点值
+				TreeNode role_node=new TreeNode();
+				role_node.Text="<span onmouseover=javascript:title='"+role_desc+"'>"+role_name+"</span>";
+				role_node.NodeData=role_name;//节点值
 
 				//是否是最上层节点
 				if(pNode==null)
 				{
-					t.Nodes.Add(tt);
-					tt.Expanded=true;
+					root_node.Nodes.Add(role_node);
+					role_node.Expanded=true;
 				}
 				else
 				{
-					pNode.Nodes.Add(tt);
-					tt.Expanded=false;
+					pNode.Nodes.Add(role_node);
+					role_node.Expanded=false;
 				}	
 				if(type=="menu")
 				{
-					tt.NavigateUrl="menu.aspx?roleid="+id_str+"&rolename="+str;
+					role_node.NavigateUrl="menu.aspx?roleid="+id_str+"&rolename="+role_name;
 				}
 
 
 				//传入人员页面名字
 				if(type=="user")
 				{
-					tt.NavigateUrl="roleusers.aspx?roleid="+id_str+"&rolename="+str;
+					role_node.NavigateUrl="roleusers.aspx?roleid="+id_str+"&rolename="+role_name;
 				}
 
 
