@@ -33,7 +33,7 @@ namespace selraria.aspx.tj
         string sql = "";
         public string msg = "";
         public string url = "";
-        public bool b = true;
+        public bool tj_ok = true;
 
         protected void Page_Load(object sender, EventArgs e)
         {
@@ -114,17 +114,17 @@ namespace selraria.aspx.tj
             {
                 swhere = swhere + " and h.nian ='" + syear.Replace("'", "''") + "'";
             }
-            string deptid1;
+            string deptid;
 	
             if (rolelist.IndexOf("system") > 0)
             {
-                deptid1 = hd_dept_id.Value;
-                if (deptid1 != "" && IsDeptId(deptid1))
+                deptid = hd_dept_id.Value;
+                if (deptid != "" && IsDeptId(deptid))
                 {
                     sid = "";
-                    getalldeptid(deptid1);
-                    if (sid == "") sid = deptid1;
-                    else sid = sid + "," + deptid1;
+                    getalldeptid(deptid);
+                    if (sid == "") sid = deptid;
+                    else sid = sid + "," + deptid;
                     swhere = swhere + " and (p.dept_id in (" + sid + ")) ";
                 } 
             }
@@ -173,26 +173,26 @@ namespace selraria.aspx.tj
                 " where h.per_id=p.per_id and d.id=p.dept_id and " +
                 " ("+swhere0+") " + swhere;
 
-            DataView ds = new DataView();
+            DataView dv = new DataView();
             try
             {
-                ds = con.getdataview(sql, "a");
+                dv = con.getdataview(sql, "a");
             }
             catch
             {
                 ShowMessage("没有相关数据!");
                 return;
             }
-            string filter = ViewState["SortOrder"] + " " + ViewState["OrderDire"];
-            ds.Sort = filter;
-            Pager1.RecordCount = ds.Count;
+            string order = ViewState["SortOrder"] + " " + ViewState["OrderDire"];
+            dv.Sort = order;
+            Pager1.RecordCount = dv.Count;
             Pager1.PageSize = Int32.Parse(rownum);
             Pager1.CurrentPageIndex = currentPage;
             Pager1.SetPageGridView(gdv);
-            gdv.DataSource = ds;
+            gdv.DataSource = dv;
             gdv.DataKeyNames = new string[] { "id" };
             gdv.DataBind();
-            Context.Cache.Insert(per.Userid, ds, null, System.DateTime.Now.AddMinutes(20), TimeSpan.Zero);
+            Context.Cache.Insert(per.Userid, dv, null, System.DateTime.Now.AddMinutes(20), TimeSpan.Zero);
         }
 
 
@@ -232,8 +232,8 @@ namespace selraria.aspx.tj
         {
             if (e.Row.RowType == DataControlRowType.DataRow)
             {
-                int z = e.Row.RowIndex + 1 + (Pager1.CurrentPageIndex - 1) * Pager1.PageSize;
-                e.Row.Cells[0].Text = z.ToString();
+                int rowIndex = e.Row.RowIndex + 1 + (Pager1.CurrentPageIndex - 1) * Pager1.PageSize;
+                e.Row.Cells[0].Text = rowIndex.ToString();
 
                 DataRowView drv = (DataRowView)e.Row.DataItem;
                 string per_id = drv["工号"].ToString();
@@ -268,7 +268,7 @@ namespace selraria.aspx.tj
             }
             catch (Exception)
             {
-                b = false;
+                tj_ok = false;
                 return;
             }
             finally
@@ -302,7 +302,7 @@ namespace selraria.aspx.tj
                     {     
                            jqtj(ssdept_id, syear,1);
                     }                    
-                    if (b)
+                    if (tj_ok)
                     {
                         ShowMessage("统计完成!");
                     }
@@ -314,7 +314,7 @@ namespace selraria.aspx.tj
                 else if(perid!="")
                 {
                     jqtj(perid, syear,0);
-                    if (b)
+                    if (tj_ok)
                     {
                         ShowMessage("统计完成!");
                     }
@@ -326,7 +326,7 @@ namespace selraria.aspx.tj
                 else if (deptid == "" && perid == "")
                 {
                     jqtj("", syear,2);
-                    if (b)
+                    if (tj_ok)
                     {
                         ShowMessage("统计完成!");
                     }

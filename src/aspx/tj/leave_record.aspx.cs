@@ -44,9 +44,9 @@ namespace selraria.aspx.tj
         {
                 if (e.Row.RowType == DataControlRowType.DataRow)
                 {
-                    int pp = gdv.PageIndex;
-                    int pg = gdv.PageSize;
-                    e.Row.Cells[ 0].Text = (pp * pg + e.Row.RowIndex+1).ToString();
+                    int pageIndex = gdv.PageIndex;
+                    int pageSize = gdv.PageSize;
+                    e.Row.Cells[ 0].Text = (pageIndex * pageSize + e.Row.RowIndex+1).ToString();
 
                 }
         }
